@@ -66,7 +66,7 @@ namespace Telrino.Client.ClientAgent
         /// </summary>
         private void Configure()
         {
-            Process.Start(ConfigListener.LocalUrl + "Config.html");
+            Process.Start(ConfigListener.LocalUrl + "config.html");
         }
 
         /// <summary>
@@ -382,7 +382,7 @@ namespace Telrino.Client.ClientAgent
                     ProcessIcon.LicenseError();
                     break;
 
-                case HubCapp.API.ConnectionState.ConnectError:
+                case HubCapp.API.ConnectionState.ConnectionError:
                     ProcessIcon.Disconnected();
                     break;
 
