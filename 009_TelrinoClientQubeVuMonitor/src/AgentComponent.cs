@@ -10,6 +10,17 @@ namespace Telrino.Client.QubeVuMonitor
     /// </summary>
     public class AgentComponent: IAgentComponent
     {
+        /// <summary>
+        /// Loads the station settings once: the machine-wide file, then the per-user file, whose
+        /// values win where it exists.
+        /// </summary>
+        public AgentComponent()
+        {
+            var config = new Config();
+            config.Load(false);
+            config.Load(true);
+        }
+
         private QubeVuMonitorConnector Connector { get; set; }
 
         public HubCappConnector GetConnector(HubCappServer server)
