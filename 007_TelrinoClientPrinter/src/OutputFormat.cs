@@ -6,6 +6,7 @@ namespace Telrino.Client.Printer
     /// </summary>
     public enum OutputFormat
     {
+        None            = 0,
         Image           = 1,
         Eltron          = 2,
         Zebra           = 3,
@@ -21,6 +22,8 @@ namespace Telrino.Client.Printer
         ESCP            = 13,
         HTML            = 14,
         EndOfDayFile    = 15,
-        PDFRaw          = 16
+        PDFRaw          = 16,
+        PNG16M          = 17,
+        BMP16M          = 18
     }
 }
