@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Runtime.InteropServices;
 using ELDALIA.PM.Meter;
-using EventRef;
 
 namespace ELDALIA.PM.Meter
 {

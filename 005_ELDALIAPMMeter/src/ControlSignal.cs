@@ -24,6 +24,10 @@ namespace ELDALIA.PM.Meter
         /// <summary>
         /// For DLE stuffing, prefix characters əTXə and əETXə with DLE
         /// </summary>
-        DLE = 0x10
+        DLE = 0x10,
+        /// <summary>
+        /// Synchronous idle
+        /// </summary>
+        SYN = 0x16
     }
 }

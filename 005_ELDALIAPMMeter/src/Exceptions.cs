@@ -123,4 +123,182 @@ namespace ELDALIA.PM.Meter
         public CommandFailedException(string message, Exception innerException) : base(message, innerException)
         { HResult = unchecked((int)0xE0040510); }
     }
+
+    /// <summary>
+    /// The meter did not answer, or the port to it could not be used.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class MeterNotAvailableException : BaseMeterException
+    {
+        public MeterNotAvailableException(string message) : base(message)
+        { HResult = unchecked((int)0xE0040511); }
+        public MeterNotAvailableException(string message, Exception innerException) : base(message, innerException)
+        { HResult = unchecked((int)0xE0040511); }
+    }
+
+    /// <summary>
+    /// The meter's serial number is not the one recorded for its port.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class SerialNumberDiscrepancyException : DiscrepancyException
+    {
+        public SerialNumberDiscrepancyException(MeterValues meter) : base(decimal.Zero, meter)
+        { HResult = unchecked((int)0xE0040512); }
+    }
+
+    /// <summary>
+    /// The meter's control sum is not the one recorded on the PC.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ControlSumDiscrepancyException : DiscrepancyException
+    {
+        public ControlSumDiscrepancyException(MeterValues meter) : base(decimal.Zero, meter)
+        { HResult = unchecked((int)0xE0040513); }
+    }
+
+    /// <summary>
+    /// The meter did not confirm the trip.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class FailureToTripException : BaseMeterException
+    {
+        public FailureToTripException() : base("The meter failed to print the postage.")
+        { HResult = unchecked((int)0xE0040515); }
+    }
+
+    /// <summary>
+    /// A value sent to the meter was refused.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ImproperSetValueException : BaseMeterException
+    {
+        public ImproperSetValueException() : base("The value could not be set in the meter.")
+        { HResult = unchecked((int)0xE0040516); }
+    }
+
+    /// <summary>
+    /// The request is not allowed in the meter's current state.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class MeterStateNotCorrectException : BaseMeterException
+    {
+        public MeterStateNotCorrectException() : base("The meter is not in the correct state for this request.")
+        { HResult = unchecked((int)0xE0040517); }
+    }
+
+    /// <summary>
+    /// The batch registers were not cleared.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class BatchNotClearedException : BaseMeterException
+    {
+        public BatchNotClearedException() : base("The meter's batch registers were not cleared.")
+        { HResult = unchecked((int)0xE0040518); }
+    }
+
+    /// <summary>
+    /// The meter reports that its date must be checked.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class CheckDateException : BaseMeterException
+    {
+        public CheckDateException() : base("The meter's date must be checked.")
+        { HResult = unchecked((int)0xE0040521); }
+    }
+
+    /// <summary>
+    /// The meter has not enough funds for the postage.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class InsufficientFundsException : BaseMeterException
+    {
+        public InsufficientFundsException() : base("The meter has insufficient funds.")
+        { HResult = unchecked((int)0xE0040522); }
+    }
+
+    /// <summary>
+    /// The meter reports service mode outside a service request.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ServiceModeException : BaseMeterException
+    {
+        public ServiceModeException() : base("The meter is in service mode.")
+        { HResult = unchecked((int)0xE0040523); }
+    }
+
+    /// <summary>
+    /// The meter reports a fatal error.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class FatalErrorException : BaseMeterException
+    {
+        public FatalErrorException() : base("The meter reports a fatal error.")
+        { HResult = unchecked((int)0xE0040524); }
+    }
+
+    /// <summary>
+    /// The meter reports that an inspection is due.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class InspectionsDueException : BaseMeterException
+    {
+        public InspectionsDueException() : base("The meter's inspection is due.")
+        { HResult = unchecked((int)0xE0040525); }
+    }
+
+    /// <summary>
+    /// The meter reports a procedural error.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class ProceduralErrorException : BaseMeterException
+    {
+        public ProceduralErrorException() : base("The meter reports a procedural error.")
+        { HResult = unchecked((int)0xE0040526); }
+    }
+
+    /// <summary>
+    /// The meter reports a ducked date.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class DateDuckedException : BaseMeterException
+    {
+        public DateDuckedException() : base("The meter's date is ducked.")
+        { HResult = unchecked((int)0xE0040527); }
+    }
+
+    /// <summary>
+    /// Initialize was refused the key, or Open was called before a successful Initialize.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class InitializationFailureException : BaseMeterException
+    {
+        public InitializationFailureException() : base("The meter interface failed to initialize.")
+        { HResult = unchecked((int)0xE0040528); }
+    }
+
+    /// <summary>
+    /// The meter reports energy star mode.
+    /// </summary>
+    [ComVisible(true)]
+    [ClassInterface(ClassInterfaceType.None)]
+    public class EnergyStarStatusException : BaseMeterException
+    {
+        public EnergyStarStatusException() : base("The meter is in energy star mode.")
+        { HResult = unchecked((int)0xE0040529); }
+    }
 }

@@ -69,7 +69,7 @@ namespace Telrino.Client.PostalMeter
 
         /// <summary>
         /// Initializes the library, then opens the connection chosen in the constructor. A meter
-        /// whose state is not Off is taken as already open and counts as success. Any connection
+        /// whose state is not Closed is taken as already open and counts as success. Any connection
         /// type other than USB or Serial leaves the result false.
         /// </summary>
         public override bool InitializeMeter()
@@ -85,12 +85,12 @@ namespace Telrino.Client.PostalMeter
                 {
                     case MeterConnectionType.USB:
                         WriteToLog( string.Format( "Calling OpenUSB({0})", _port ) );
-                        success = _meter.State == MeterState.Off ? _meter.OpenUSB( _port ) : true;
+                        success = _meter.State == MeterState.Closed ? _meter.OpenUSB( _port ) : true;
                         WriteToLog( string.Format( "OpenUSB returned '{0}'", success ) );
                         break;
                     case MeterConnectionType.Serial:
                         WriteToLog( string.Format( "Calling OpenSerial({0}, {1})", _port, _baud ) );
-                        success = _meter.State == MeterState.Off ? _meter.OpenSerial( _port, _baud ) : true;
+                        success = _meter.State == MeterState.Closed ? _meter.OpenSerial( _port, _baud ) : true;
                         WriteToLog( string.Format( "OpenSerial returned '{0}'", success ) );
                         break;
                 }
