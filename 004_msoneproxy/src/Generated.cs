@@ -246,6 +246,60 @@ namespace msoneproxy {
             }
         }
     }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class EVENT_TYPE_LIST {
+        
+        private ValidEventType[] eVENT_TYPEField;
+        
+        [System.Xml.Serialization.XmlElementAttribute("EVENT_TYPE", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public ValidEventType[] EVENT_TYPE {
+            get {
+                return this.eVENT_TYPEField;
+            }
+            set {
+                this.eVENT_TYPEField = value;
+            }
+        }
+    }
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+    [System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class AsynchMsg {
+        
+        private AsynchMsgMailrunStatus mailrunStatusField;
+        
+        private bool mailrunStatusFieldSpecified;
+        
+        [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public AsynchMsgMailrunStatus mailrunStatus {
+            get {
+                return this.mailrunStatusField;
+            }
+            set {
+                this.mailrunStatusField = value;
+            }
+        }
+        
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool mailrunStatusSpecified {
+            get {
+                return this.mailrunStatusFieldSpecified;
+            }
+            set {
+                this.mailrunStatusFieldSpecified = value;
+            }
+        }
+    }
 }
 namespace msoneproxy {
     using System;

@@ -142,6 +142,15 @@ namespace msoneproxy
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [DesignerCategoryAttribute("code")]
     [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterInfo_psdInfoZalberioSerialNumFieldINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
     public class getMeterInfo_psdInfoZalberioSerialNumFieldOUTPara {
         
         private string zalberioSerialNumField;
@@ -203,9 +212,72 @@ namespace msoneproxy
     [XmlRootAttribute(Namespace="", IsNullable=false)]
     public class getMeterInfo_controlSumFieldRawINPara {
     }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterInfo_controlSumFieldRawOUTPara {
+        
+        private string controlSumField;
+        
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string controlSum {
+            get {
+                return this.controlSumField;
+            }
+            set {
+                this.controlSumField = value;
+            }
+        }
+    }
 	#endregion
 
+    #region getMeterFunds_FundsUsed
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterFunds_FundsUsedINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterFunds_FundsUsedOUTPara {
+        
+        private string fundsUsedField;
+        
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string FundsUsed {
+            get {
+                return this.fundsUsedField;
+            }
+            set {
+                this.fundsUsedField = value;
+            }
+        }
+    }
+    #endregion
+
     #region getMeterFunds_FundsUsedRaw
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterFunds_FundsUsedRawINPara {
+    }
 
     [Serializable()]
     [XmlTypeAttribute(AnonymousType=true)]
@@ -237,6 +309,36 @@ namespace msoneproxy
     [DesignerCategoryAttribute("code")]
     [XmlRootAttribute(Namespace="", IsNullable=false)]
     public class getMeterFunds_FundsAvailableINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterFunds_FundsAvailableOUTPara {
+        
+        private string fundsAvailableField;
+        
+        [XmlElementAttribute(Form = System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string FundsAvailable {
+            get {
+                return this.fundsAvailableField;
+            }
+            set {
+                this.fundsAvailableField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterFunds_FundsAvailableRawINPara {
     }
         
     [Serializable()]
@@ -470,6 +572,587 @@ namespace msoneproxy
             }
             set {
                 this.weigthField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setWeightOUTPara {
+    }
+    #endregion
+
+    #region getWeight
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getWeightINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getWeightOUTPara {
+        
+        private string weigthField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string weigth {
+            get {
+                return this.weigthField;
+            }
+            set {
+                this.weigthField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region setSelectedJob
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setSelectedJobINPara {
+        
+        private string jobNameField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string jobName {
+            get {
+                return this.jobNameField;
+            }
+            set {
+                this.jobNameField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setSelectedJobOUTPara {
+    }
+    #endregion
+
+    #region setDefaultJob
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setDefaultJobINPara {
+        
+        private string jobNameField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string jobName {
+            get {
+                return this.jobNameField;
+            }
+            set {
+                this.jobNameField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setDefaultJobOUTPara {
+    }
+    #endregion
+
+    #region getJobNameList
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getJobNameListINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getJobNameListOUTPara {
+        
+        private string[] jobNameListField;
+        
+        [XmlArrayItemAttribute("jobName", Form= System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable=false)]
+        [XmlArrayAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string[] jobNameList {
+            get {
+                return this.jobNameListField;
+            }
+            set {
+                this.jobNameListField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region getJobPostage
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getJobPostageINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getJobPostageOUTPara {
+        
+        private string postageField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string postage {
+            get {
+                return this.postageField;
+            }
+            set {
+                this.postageField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region cmdAction
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class cmdActionINPara {
+        
+        private string actionField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string action {
+            get {
+                return this.actionField;
+            }
+            set {
+                this.actionField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class cmdActionOUTPara {
+    }
+    #endregion
+
+    #region setPieceCount
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setPieceCountINPara {
+        
+        private uint pieceCountField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public uint pieceCount {
+            get {
+                return this.pieceCountField;
+            }
+            set {
+                this.pieceCountField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setPieceCountOUTPara {
+    }
+    #endregion
+
+    #region setEnvStartPieceCount
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setEnvStartPieceCountINPara {
+        
+        private uint pieceCountField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public uint pieceCount {
+            get {
+                return this.pieceCountField;
+            }
+            set {
+                this.pieceCountField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setEnvStartPieceCountOUTPara {
+    }
+    #endregion
+
+    #region setTapeStartPieceCount
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setTapeStartPieceCountINPara {
+        
+        private uint pieceCountField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public uint pieceCount {
+            get {
+                return this.pieceCountField;
+            }
+            set {
+                this.pieceCountField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setTapeStartPieceCountOUTPara {
+    }
+    #endregion
+
+    #region setDefaultView
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setDefaultViewINPara {
+        
+        private string viewNameField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string viewName {
+            get {
+                return this.viewNameField;
+            }
+            set {
+                this.viewNameField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class setDefaultViewOUTPara {
+    }
+    #endregion
+
+    #region postageEntryDone
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class postageEntryDoneINPara {
+        
+        private string postageField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string postage {
+            get {
+                return this.postageField;
+            }
+            set {
+                this.postageField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class postageEntryDoneOUTPara {
+    }
+    #endregion
+
+    #region getLocalizedHighValueWarning
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getLocalizedHighValueWarningINPara {
+        
+        private string cultureCodeField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string CultureCode {
+            get {
+                return this.cultureCodeField;
+            }
+            set {
+                this.cultureCodeField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getLocalizedHighValueWarningOUTPara {
+        
+        private string highValueWarningField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string highValueWarning {
+            get {
+                return this.highValueWarningField;
+            }
+            set {
+                this.highValueWarningField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region resetBatchCounter
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class resetBatchCounterINPara {
+        
+        private BatchCounterType counterTypeField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public BatchCounterType counterType {
+            get {
+                return this.counterTypeField;
+            }
+            set {
+                this.counterTypeField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class resetBatchCounterOUTPara {
+    }
+    #endregion
+
+    #region getMeterCounter
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterCounterINPara {
+        
+        private BatchCounterType counterTypeField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public BatchCounterType counterType {
+            get {
+                return this.counterTypeField;
+            }
+            set {
+                this.counterTypeField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getMeterCounterOUTPara {
+        
+        private COUNTER_DATA cOUNTER_DATAField;
+        
+        public COUNTER_DATA COUNTER_DATA {
+            get {
+                return this.cOUNTER_DATAField;
+            }
+            set {
+                this.cOUNTER_DATAField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region isActionComplete
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class isActionCompleteINPara {
+        
+        private string actionField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string action {
+            get {
+                return this.actionField;
+            }
+            set {
+                this.actionField = value;
+            }
+        }
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class isActionCompleteOUTPara {
+        
+        private bool actionCompleteField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public bool actionComplete {
+            get {
+                return this.actionCompleteField;
+            }
+            set {
+                this.actionCompleteField = value;
+            }
+        }
+    }
+    #endregion
+
+    #region getCurrentJobInformation
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getCurrentJobInformationINPara {
+    }
+
+    [Serializable()]
+    [XmlTypeAttribute(AnonymousType=true)]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.1432")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [DesignerCategoryAttribute("code")]
+    [XmlRootAttribute(Namespace="", IsNullable=false)]
+    public class getCurrentJobInformationOUTPara {
+        
+        private string jobNameField;
+        
+        private string postageField;
+        
+        private uint pieceCountField;
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string jobName {
+            get {
+                return this.jobNameField;
+            }
+            set {
+                this.jobNameField = value;
+            }
+        }
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public string postage {
+            get {
+                return this.postageField;
+            }
+            set {
+                this.postageField = value;
+            }
+        }
+        
+        [XmlElementAttribute(Form= System.Xml.Schema.XmlSchemaForm.Unqualified)]
+        public uint pieceCount {
+            get {
+                return this.pieceCountField;
+            }
+            set {
+                this.pieceCountField = value;
             }
         }
     }
