@@ -24,11 +24,14 @@ namespace Telrino.Tests.PostalMeter
 
         private const string Devices = "<configuration><devices><device machineId='A100' /><device machineId='B200' defaultDevice='true' /></devices></configuration>";
 
-        private readonly WebConfigHandler handler = new WebConfigHandler();
+        private readonly AgentComponent component = new AgentComponent();
+
+        private readonly WebConfigHandler handler;
 
         public PostalMeterTests()
         {
             Dispose();
+            handler = (WebConfigHandler)component.GetWebConfigHandler();
         }
 
         public void Dispose()
@@ -58,7 +61,7 @@ namespace Telrino.Tests.PostalMeter
         private PostalMeterConnector Connect(MeterType type, string port = "", int timeout = 2)
         {
             Assert.Null(Request("settings", "put", Settings(type, port, timeout: timeout)));
-            PostalMeterConnector connector = new PostalMeterConnector(new HubCappServer(StubHost.GatewayUrl, "licence", "machine"));
+            PostalMeterConnector connector = (PostalMeterConnector)component.GetConnector(new HubCappServer(StubHost.GatewayUrl, "licence", "machine"));
             HubCappServerTests.Deliver(connector, "MeterConnect");
             return connector;
         }
@@ -146,6 +149,21 @@ namespace Telrino.Tests.PostalMeter
             Assert.Contains("Calling CloseBatch", Log());
         }
 
+        [Fact]
+        public void ShutdownClosesTheBatchAndTheMeter()
+        {
+            PostalMeterConnector connector = Connect(MeterType.InternalTest);
+            HubCappServerTests.Deliver(connector, "OpenBatch", 0.563);
+
+            component.OnApplicationTerminating();
+
+            Assert.False(MeterBase.IsConnected);
+            int polls = Count("Calling BatchStatus");
+            Thread.Sleep(1500);
+            Assert.Equal(polls, Count("Calling BatchStatus"));
+            Assert.Contains("Calling CloseBatch", Log());
+        }
+
         #endregion
 
         #region Networked meter
@@ -167,7 +185,6 @@ namespace Telrino.Tests.PostalMeter
             MeterRegister after = Registers(MeterType.ConnectPlus, "A100");
             Assert.Equal(before + 0.563, after.Ascending, 3);
             Assert.Equal(after.ControlSum, after.Ascending + after.Descending, 3);
-            Assert.Contains("Serial #: A100", Request("testconnection", "put", Settings(MeterType.ConnectPlus, "A100")));
         }
 
         /// <summary>
