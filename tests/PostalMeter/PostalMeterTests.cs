@@ -169,7 +169,7 @@ namespace Telrino.Tests.PostalMeter
         #region Networked meter
 
         [Fact]
-        public void NetworkedMeterTripsOnlyWhenUnlocked()
+        public void NetworkedMeterTripsOnlyWhenUnlockedInTapesOfAtMost9999()
         {
             Assert.Equal("Postal Meter config file successfully imported", Request("import", "put", Devices));
             PostalMeterConnector connector = Connect(MeterType.ConnectPlus, "A100");
@@ -185,6 +185,12 @@ namespace Telrino.Tests.PostalMeter
             MeterRegister after = Registers(MeterType.ConnectPlus, "A100");
             Assert.Equal(before + 0.563, after.Ascending, 3);
             Assert.Equal(after.ControlSum, after.Ascending + after.Descending, 3);
+
+            HubCappServerTests.Deliver(connector, "TripMeter", 250.0);
+            MeterRegister large = Registers(MeterType.ConnectPlus, "A100");
+            Assert.Equal(after.Ascending + 250, large.Ascending, 3);
+            Assert.Equal(after.PieceCount + 3, large.PieceCount);
+            Assert.Equal(2, Count("PrintTape(JobTypes.useCurrent, 99.99, 1)"));
         }
 
         /// <summary>
