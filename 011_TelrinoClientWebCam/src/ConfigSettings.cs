@@ -30,8 +30,7 @@ namespace Telrino.Client.WebCam
                 device.QubeVu = false;
                 device.Resolutions = new List<Resolution>();
                 // Resolutions are listed in ascending width order, and the page's chosen index is
-                // stored as Resolution. CaptureFromDevice indexes the driver's own capability
-                // order, which may not match this sorted order.
+                // stored as Resolution. CaptureFromDevice indexes the same sorted order.
                 foreach (var size in capture.VideoCapabilities.OrderBy( x => x.FrameSize.Width).Select( x => x.FrameSize))
                 {
                     device.Resolutions.Add(new Resolution() { Height = size.Height, Width = size.Width });

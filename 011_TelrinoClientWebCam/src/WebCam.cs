@@ -158,7 +158,7 @@ namespace Telrino.Client.WebCam
                         }
                         else if (resolutionOffset < Device.VideoCapabilities.Length)
                         {
-                            if (Device.VideoCapabilities[resolutionOffset] != Device.VideoResolution)
+                            if (Capabilities[resolutionOffset] != Device.VideoResolution)
                             {
                                 changeResolution = true;
                             }
@@ -175,14 +175,14 @@ namespace Telrino.Client.WebCam
 
                             // Throws IndexOutOfRange when the offset exceeds the device's
                             // capabilities; the catch below then drops the device.
-                            Device.VideoResolution = Device.VideoCapabilities[resolutionOffset];
+                            Device.VideoResolution = Capabilities[resolutionOffset];
                         }
                     }
                     else
                     {
                         Device = new VideoCaptureDevice(device);
 
-                        Device.VideoResolution = Device.VideoCapabilities[resolutionOffset];
+                        Device.VideoResolution = Capabilities[resolutionOffset];
                     }
 
                     return CaptureFromDevice();
@@ -239,6 +239,15 @@ namespace Telrino.Client.WebCam
 
         internal Config Config { get; set; }
         private VideoCaptureDevice Device { get; set; }
+
+        /// <summary>
+        /// The device's capabilities in ascending width order, the order the settings page lists
+        /// and the resolution offset indexes.
+        /// </summary>
+        private VideoCapabilities[] Capabilities
+        {
+            get { return Device.VideoCapabilities.OrderBy(x => x.FrameSize.Width).ToArray(); }
+        }
         private string Base64Image { get; set; }
         private bool CanCapture { get; set; }
         private System.Timers.Timer Delay { get; set; }
