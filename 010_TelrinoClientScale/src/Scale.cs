@@ -652,8 +652,7 @@ namespace Telrino.Client.Scale
                         break;
 
                     // The request is "W\r" and the loop waits for ETX. The weight is everything
-                    // before the first "LB". Weight is set only through SetMajorMinor;
-                    // Measurement.Weight is not assigned in this branch.
+                    // before the first "LB".
                     case SerialScaleType.Fairbanks7024534:
                         #region Fairbanks7024534
                         txOutput = "W" + "\r";
@@ -679,6 +678,7 @@ namespace Telrino.Client.Scale
                                     if (float.TryParse(rxInput.Substring(0, pos), out weight))
                                     {
                                         this.Measurement.SetMajorMinor(weight, "lbs");
+                                        this.Measurement.Weight = weight.ToString();
                                     }
                                     else
                                     {
