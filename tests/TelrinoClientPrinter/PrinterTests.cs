@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Text;
@@ -176,18 +177,28 @@ namespace Telrino.Tests.TelrinoClientPrinter
             Assert.Equal(2, Pages(pdf));
         }
 
+        /// <summary>
+        /// Stock 22 is Legal (8.5 by 14 inches); any unlisted stock, such as 0, keeps the queue's
+        /// default paper.
+        /// </summary>
         [Theory]
-        [InlineData(22, 612, 1008)]
-        [InlineData(0, 595, 841)]
+        [InlineData(22, 850, 1400)]
+        [InlineData(0, 0, 0)]
         public void ActiveReportsDocumentPrintsOnTheStockPaper(int stock, int width, int height)
         {
             SetPrinters();
             SetTwoInvoiceCopies();
+            if (stock == 0)
+            {
+                PaperSize paper = new PrinterSettings { PrinterName = "PDF" }.DefaultPageSettings.PaperSize;
+                width = paper.Width;
+                height = paper.Height;
+            }
 
             string pdf = PrintedPdf(() => PrintItem(5, OutputFormat.ActiveReports, Png(), stock));
 
             Assert.Equal(2, Pages(pdf));
-            Assert.Equal(new[] { width, height }, MediaBox(pdf));
+            Assert.Equal(new[] { width * 72 / 100, height * 72 / 100 }, MediaBox(pdf));
         }
 
         [Fact]
@@ -292,6 +303,22 @@ namespace Telrino.Tests.TelrinoClientPrinter
             Assert.ThrowsAny<Exception>(() => Request("labels", "put", new { LabelInfo = new[] { new { Type = 3, Copies = 1, Printer = "Dmx", Format = "" } } }));
 
             Assert.False(File.Exists(ConfigPath(Environment.SpecialFolder.CommonApplicationData, "Label Configuration.xml")));
+        }
+
+        [Fact]
+        public void UnreadableSettingsFileIsLoggedAndDefaultsServed()
+        {
+            string setup = ConfigPath(Environment.SpecialFolder.CommonApplicationData, "Printer Setup.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(setup));
+            File.WriteAllText(setup, "<Configuration><User");
+            int logged = _handler.ProcessWebRequest("", "log", "get", null).Length;
+
+            IWebConfigHandler handler = new AgentComponent().GetWebConfigHandler();
+
+            Assert.Equal("", (string)JObject.Parse(handler.ProcessWebRequest("", "printers", "get", null))["thermalPrinter"]);
+            string entry = handler.ProcessWebRequest("", "log", "get", null).Substring(logged);
+            Assert.Contains("System.Xml.XmlException", entry);
+            Assert.Contains("PrinterConfiguration.Load", entry);
         }
 
         [Fact]
