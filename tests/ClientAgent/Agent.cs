@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using Newtonsoft.Json;
+using Xunit;
+using AppContext = Telrino.Client.ClientAgent.AppContext;
+
+namespace Telrino.Tests.ClientAgent
+{
+    /// <summary>
+    /// The agent as Program.Main runs it: its AppContext on an STA thread's message loop, with the
+    /// settings page on a free port (Setup.xml beside the program); left through the tray menu's Exit.
+    /// </summary>
+    internal sealed class Agent : IDisposable
+    {
+        /// <summary>
+        /// Every agent runs on this one thread: Mono's WinForms ends only the message loop of the
+        /// thread that first used it.
+        /// </summary>
+        private static readonly BlockingCollection<Action> runs = new BlockingCollection<Action>();
+        private static readonly Control ui = StartUiThread();
+
+        private readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+        private AppContext context;
+
+        public Agent()
+        {
+            int port = StubHost.FreePort();
+            Url = "http://127.0.0.1:" + port + "/";
+            string setup = AppDomain.CurrentDomain.BaseDirectory + "Setup.xml";
+            File.WriteAllText(setup, string.Format("<Setup><ConfigListner><MinPortNumber>{0}</MinPortNumber><MaxPortNumber>{0}</MaxPortNumber></ConfigListner></Setup>", port));
+            ManualResetEventSlim started = new ManualResetEventSlim();
+            runs.Add(() =>
+            {
+                context = new AppContext();
+                started.Set();
+                Application.Run(context);
+                ended.Set();
+            });
+            bool up = started.Wait(TimeSpan.FromSeconds(60));
+            File.Delete(setup);
+            Assert.True(up, "the agent did not start");
+        }
+
+        private static Control StartUiThread()
+        {
+            Control control = null;
+            ManualResetEventSlim made = new ManualResetEventSlim();
+            Thread thread = new Thread(() =>
+            {
+                control = new Control();
+                control.CreateControl();
+                made.Set();
+                foreach (Action run in runs.GetConsumingEnumerable())
+                {
+                    run();
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.IsBackground = true;
+            thread.Start();
+            made.Wait();
+            return control;
+        }
+
+        public string Url { get; private set; }
+
+        /// <summary>
+        /// True while the agent's message loop runs.
+        /// </summary>
+        public bool Running
+        {
+            get { return !ended.IsSet; }
+        }
+
+        /// <summary>
+        /// A private member of the agent: "ProcessIcon.notifyIcon" walks one member per name.
+        /// </summary>
+        public object Member(string path)
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
+            object owner = context;
+            foreach (string name in path.Split('.'))
+            {
+                PropertyInfo property = owner.GetType().GetProperty(name, flags);
+                owner = property != null ? property.GetValue(owner) : owner.GetType().GetField(name, flags).GetValue(owner);
+            }
+            return owner;
+        }
+
+        public NotifyIcon TrayIcon
+        {
+            get { return (NotifyIcon)Member("ProcessIcon.notifyIcon"); }
+        }
+
+        public string Request(string path, string method = "GET", object body = null)
+        {
+            using (WebClient client = new WebClient())
+            {
+                return method == "GET"
+                    ? client.DownloadString(Url + path)
+                    : client.UploadString(Url + path, method, JsonConvert.SerializeObject(body));
+            }
+        }
+
+        /// <summary>
+        /// The status of a request that fails with one.
+        /// </summary>
+        public HttpStatusCode FailedStatus(string path)
+        {
+            WebException error = Assert.Throws<WebException>(() => Request(path));
+            return ((HttpWebResponse)error.Response).StatusCode;
+        }
+
+        /// <summary>
+        /// Clicks the tray menu's Exit on the agent's thread and waits for its message loop to end.
+        /// </summary>
+        public void Exit()
+        {
+            ui.Invoke((Action)(() =>
+            {
+                foreach (ToolStripItem item in TrayIcon.ContextMenuStrip.Items)
+                {
+                    if (item.Text == "Exit")
+                    {
+                        item.PerformClick();
+                    }
+                }
+            }));
+            Assert.True(ended.Wait(TimeSpan.FromSeconds(30)), "the agent did not end");
+        }
+
+        public void Dispose()
+        {
+            if (Running)
+            {
+                Exit();
+            }
+        }
+    }
+}

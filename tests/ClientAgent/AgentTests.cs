@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Net;
+using HubCapp.API;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Telrino.Tests.ClientAgent
+{
+    /// <summary>
+    /// The agent program started as Program.Main starts it, through its settings page and tray menu.
+    /// It creates the station monitor, whose settings are static, hence the collection.
+    /// </summary>
+    [Collection("QubeVu")]
+    public class AgentTests : IDisposable
+    {
+        private static readonly string[] SettingsFiles =
+        {
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\HubCapp Peripheral Agent\\HubCapp Peripheral Agent Setup.xml",
+            Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + "\\HubCapp Peripheral Agent\\HubCapp Peripheral Agent Setup.xml"
+        };
+
+        /// <summary>
+        /// The tabs always listed: the scale's and the printer's three.
+        /// </summary>
+        private static readonly string[] DefaultTabs = { "Scale", "Printer", "Documents", "Labels" };
+
+        public AgentTests()
+        {
+            Dispose();
+        }
+
+        public void Dispose()
+        {
+            foreach (string file in SettingsFiles)
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void PageHoldsEveryComponentTabShowingScaleAndPrinter()
+        {
+            using (Agent agent = new Agent())
+            {
+                Assert.True(agent.TrayIcon.Visible);
+                Assert.Equal(new Size(16, 16), agent.TrayIcon.Icon.Size);
+
+                string page = agent.Request("config.html");
+
+                Assert.DoesNotContain("@@", page);
+                Assert.Contains("<li data-pagename='Scale' class='active' style=''>Scale</li>", page);
+                Assert.Contains("<li data-pagename='Printer'  style=''>Printers</li>", page);
+                Assert.Contains("<li data-pagename='PostalMeter'  style='display:none'>Postal Meter</li>", page);
+                Assert.Contains("<li data-pagename='WebCam'  style='display:none'>WebCam</li>", page);
+                Assert.Contains("<div id='Scale' class='inner-content-wrap '><form id=\"scaleForm\"", page);
+                Assert.Contains("<div id='PostalMeter' class='inner-content-wrap content-hidden'>", page);
+                foreach (string script in new[] { "scale/scaleconfig.js", "printer/printerconfig.js", "postalmeter/postalmeterconfig.js", "webcam/config.js" })
+                {
+                    Assert.Contains("<script type='text/javascript' src='" + script + "'></script>", page);
+                }
+                Assert.Contains("function showPage", agent.Request("common/agent.js"));
+            }
+        }
+
+        [Fact]
+        public void SettingsGetReturnsTheSavedValuesAndTheMachineName()
+        {
+            // the machine is left blank, so the agent does not connect at start
+            Directory.CreateDirectory(Path.GetDirectoryName(SettingsFiles[0]));
+            File.WriteAllText(SettingsFiles[0], "<Configuration><HubCappServer>" + StubHost.GatewayUrl + "</HubCappServer>"
+                                                + "<HubCappLicense>licence</HubCappLicense><UserConfig>True</UserConfig></Configuration>");
+            using (Agent agent = new Agent())
+            {
+                JObject settings = JObject.Parse(agent.Request("hubcap/settings"));
+
+                Assert.Equal(StubHost.GatewayUrl, (string)settings["HubCappServer"]);
+                Assert.Equal("licence", (string)settings["HubCappLicense"]);
+                Assert.Equal("", (string)settings["HubCappMachine"]);
+                Assert.True((bool)settings["UserConfig"]);
+                Assert.Equal(Environment.MachineName, (string)settings["MachineName"]);
+                Assert.False((bool)settings["Connected"]);
+            }
+        }
+
+        [Fact]
+        public void SettingsPutWithABlankFieldReturnsTheConfigurationError()
+        {
+            using (Agent agent = new Agent())
+            {
+                JObject status = JObject.Parse(agent.Request("hubcap/settings", "PUT",
+                    new { HubCappServer = StubHost.GatewayUrl, HubCappLicense = "", HubCappMachine = "machine", UserConfig = true }));
+
+                Assert.Equal("The LicenseKey property cannot be blank or null.", (string)status["errorMessage"]);
+                Assert.Equal(DefaultTabs, status["enabledTabs"].ToObject<string[]>());
+                Assert.False(File.Exists(SettingsFiles[0]));
+            }
+        }
+
+        [Fact]
+        public void SettingsPutAtTheGatewayIsRefusedByTheLicenceCheck()
+        {
+            using (Agent agent = new Agent())
+            {
+                Icon startIcon = agent.TrayIcon.Icon;
+
+                JObject status = JObject.Parse(agent.Request("hubcap/settings", "PUT",
+                    new { HubCappServer = StubHost.GatewayUrl, HubCappLicense = "licence", HubCappMachine = "machine", UserConfig = true }));
+
+                // the version check passed, the connect was refused
+                Assert.Equal("true", agent.Request("hubcap/validserver"));
+                Assert.Equal("The licence key is not valid for this client.", (string)status["errorMessage"]);
+                Assert.Equal(DefaultTabs, status["enabledTabs"].ToObject<string[]>());
+                Assert.True(((HubCappServer)agent.Member("HubCappServer")).IsLicenseError());
+                Assert.NotSame(startIcon, agent.TrayIcon.Icon);
+                Assert.False(File.Exists(SettingsFiles[0]));
+                Assert.False(File.Exists(SettingsFiles[1]));
+            }
+        }
+
+        [Fact]
+        public void RequestsGoToTheComponentNamedByTheFirstSegment()
+        {
+            using (Agent agent = new Agent())
+            {
+                JObject scale = JObject.Parse(agent.Request("scale/settings"));
+                Assert.Contains("InternalTest", scale["Interfaces"].ToObject<List<string>>());
+
+                Assert.Equal(HttpStatusCode.InternalServerError, agent.FailedStatus("nothing/settings"));
+            }
+        }
+
+        [Fact]
+        public void ExitFromTheTrayMenuEndsTheProgram()
+        {
+            Agent agent = new Agent();
+
+            agent.Exit();
+
+            Assert.False(agent.Running);
+            Assert.False(agent.TrayIcon.Visible);
+            WebException error = Assert.Throws<WebException>(() => agent.Request("config.html"));
+            Assert.Equal(WebExceptionStatus.ConnectFailure, error.Status);
+        }
+    }
+}
