@@ -22,9 +22,10 @@ namespace Telrino.Tests.ClientAgent
         /// thread that first used it.
         /// </summary>
         private static readonly BlockingCollection<Action> runs = new BlockingCollection<Action>();
-        private static readonly Control ui = StartUiThread();
+        private static readonly Lazy<Control> ui = new Lazy<Control>(StartUiThread);
 
         private readonly ManualResetEventSlim ended = new ManualResetEventSlim();
+        private readonly Control invoker = ui.Value;
         private AppContext context;
 
         public Agent()
@@ -121,7 +122,7 @@ namespace Telrino.Tests.ClientAgent
         /// </summary>
         public void Exit()
         {
-            ui.Invoke((Action)(() =>
+            invoker.Invoke((Action)(() =>
             {
                 foreach (ToolStripItem item in TrayIcon.ContextMenuStrip.Items)
                 {
