@@ -10,6 +10,7 @@ using Telrino.Client.QubeVuMonitor;
 using System.IO;
 using System.Net;
 using System.Diagnostics;
+using System.Threading;
 
 namespace Telrino.Client.ClientAgent
 {
@@ -137,8 +138,15 @@ namespace Telrino.Client.ClientAgent
         private void InitializeHubCap()
         {
             // Subscribed even when settings are incomplete, so the first save from the config page
-            // can create the server connection.
-            WebConfigHandler.ConnectionSettingChanged += ConnectionSettingChanged;
+            // can create the server connection. The save arrives on the listener's thread and runs
+            // on this one, so the connectors it creates hand their messages to this thread too.
+            SynchronizationContext context = SynchronizationContext.Current;
+            WebConfigHandler.ConnectionSettingChanged += () =>
+            {
+                string result = null;
+                context.Send(state => result = ConnectionSettingChanged(), null);
+                return result;
+            };
 
             if (!string.IsNullOrEmpty(Config.HubCappServer) && !string.IsNullOrEmpty(Config.HubCappLicense) && !string.IsNullOrEmpty(Config.HubCappMachine))
             {
@@ -215,9 +223,7 @@ namespace Telrino.Client.ClientAgent
                     }
                     else
                     {
-                        // Unlike the other branches, this leaves the flag true even though the
-                        // version is rejected.
-                        WebConfigHandler.ValidServerVersion = true;
+                        WebConfigHandler.ValidServerVersion = false;
                         return "The current HubCapp server version is not supported. Please contact an administrator.";
                     }
                 }

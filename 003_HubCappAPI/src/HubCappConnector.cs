@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 namespace HubCapp.API
 {
@@ -22,6 +23,11 @@ namespace HubCapp.API
         #region Properties
         public string ChannelName { get; private set; }
         private HubCappServer Server { get; set; }
+        /// <summary>
+        /// The context current where the connector was created (a UI thread's, for handlers that
+        /// need it); null runs handlers on the thread that received the message.
+        /// </summary>
+        private SynchronizationContext Context { get; set; }
         #endregion
 
         #region Construction / Destruction
@@ -29,6 +35,7 @@ namespace HubCapp.API
         {
             Server = server;
             ChannelName = channelName;
+            Context = SynchronizationContext.Current;
         }
         #endregion
 
@@ -107,7 +114,8 @@ namespace HubCapp.API
 
         /// <summary>
         /// Reads a HubCappMessage and calls the handler named by its methodName, passing the
-        /// payload read as the handler's one parameter when it has one.
+        /// payload read as the handler's one parameter when it has one, through the creator's context
+        /// where there is one.
         /// </summary>
         internal void OnDataReceived(string data)
         {
@@ -115,7 +123,7 @@ namespace HubCapp.API
             MethodInfo handler = GetType()
                 .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .FirstOrDefault(m => m.GetCustomAttributes<HubCappHandlerAttribute>()
-                    .Any(a => m.Name == message.methodName || a.Alias == message.methodName));
+                    .Any(a => m.Name == message.methodName || (a.Alias != null && a.Alias == message.methodName)));
             if (handler == null)
             {
                 return;
@@ -126,7 +134,14 @@ namespace HubCapp.API
                 object[] arguments = parameters.Length == 0
                     ? null
                     : new[] { JsonSerializer.Deserialize(parameters[0].ParameterType, message.payLoad) };
-                handler.Invoke(this, arguments);
+                if (Context == null)
+                {
+                    handler.Invoke(this, arguments);
+                }
+                else
+                {
+                    Context.Send(state => handler.Invoke(this, arguments), null);
+                }
             }
             catch (Exception ex)
             {

@@ -64,6 +64,9 @@ namespace HubCapp.API
             ServerUrl = serverUrl;
             LicenseKey = licenseKey;
             ClientKey = clientKey;
+            // Set before validation: the finalizer's Disconnect reads it even when this constructor
+            // throws.
+            Connectors = new List<HubCappConnector>();
 
             // Validation runs before BaseURL is built, so CheckProtocol never sees a null or empty
             // url.
@@ -74,7 +77,6 @@ namespace HubCapp.API
             ConnectionID = null;
             _polling = 0;
             Logger = new Logger(ServerUrl);
-            Connectors = new List<HubCappConnector>();
             ConnectionTimer = null;
             // LastPoll is placed a day ahead so the poll timeout check cannot fire before the
             // first real poll sets it.

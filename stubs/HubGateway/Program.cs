@@ -8,7 +8,8 @@ using System.Text;
 namespace Stubs.HubGateway
 {
     /// <summary>
-    /// Usage: HubGateway.exe PORT. Listens on 127.0.0.1:PORT until the process ends.
+    /// Usage: HubGateway.exe PORT [VERSION]. Listens on 127.0.0.1:PORT until the process ends and
+    /// answers the version check with VERSION (1.3.0.0).
     /// </summary>
     public static class Program
     {
@@ -17,6 +18,7 @@ namespace Stubs.HubGateway
             HttpListener listener = new HttpListener();
             listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", int.Parse(args[0])));
             listener.Start();
+            string version = args.Length > 1 ? args[1] : "1.3.0.0";
             Console.WriteLine("Hub gateway stand-in on port {0}", args[0]);
             while (true)
             {
@@ -25,7 +27,7 @@ namespace Stubs.HubGateway
                 HttpListenerResponse response = context.Response;
                 if (path == "/api/version")
                 {
-                    byte[] body = Encoding.UTF8.GetBytes("{\"Version\":\"1.3.0.0\"}");
+                    byte[] body = Encoding.UTF8.GetBytes("{\"Version\":\"" + version + "\"}");
                     response.ContentType = "application/json; charset=utf-8";
                     response.OutputStream.Write(body, 0, body.Length);
                 }

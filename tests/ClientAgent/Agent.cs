@@ -93,6 +93,14 @@ namespace Telrino.Tests.ClientAgent
             return owner;
         }
 
+        /// <summary>
+        /// Runs the action on the agent's thread.
+        /// </summary>
+        public void Invoke(Action action)
+        {
+            invoker.Invoke(action);
+        }
+
         public NotifyIcon TrayIcon
         {
             get { return (NotifyIcon)Member("ProcessIcon.notifyIcon"); }
@@ -122,7 +130,7 @@ namespace Telrino.Tests.ClientAgent
         /// </summary>
         public void Exit()
         {
-            invoker.Invoke((Action)(() =>
+            Invoke(() =>
             {
                 foreach (ToolStripItem item in TrayIcon.ContextMenuStrip.Items)
                 {
@@ -131,7 +139,7 @@ namespace Telrino.Tests.ClientAgent
                         item.PerformClick();
                     }
                 }
-            }));
+            });
             Assert.True(ended.Wait(TimeSpan.FromSeconds(30)), "the agent did not end");
         }
 

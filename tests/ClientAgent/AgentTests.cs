@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Net;
+using System.Threading.Tasks;
 using HubCapp.API;
 using Newtonsoft.Json.Linq;
+using Telrino.Tests.HubCapp;
 using Xunit;
 
 namespace Telrino.Tests.ClientAgent
@@ -117,6 +119,48 @@ namespace Telrino.Tests.ClientAgent
                 Assert.NotSame(startIcon, agent.TrayIcon.Icon);
                 Assert.False(File.Exists(SettingsFiles[0]));
                 Assert.False(File.Exists(SettingsFiles[1]));
+            }
+        }
+
+        [Fact]
+        public void AnUnsupportedGatewaySavedTwiceStaysRejected()
+        {
+            string gateway = "http://127.0.0.1:" + StubHost.Start(Stubs.HubGateway.Program.Main, "1.2.0.0");
+            using (Agent agent = new Agent())
+            {
+                for (int i = 0; i < 2; i++)
+                {
+                    JObject status = JObject.Parse(agent.Request("hubcap/settings", "PUT",
+                        new { HubCappServer = gateway, HubCappLicense = "licence", HubCappMachine = "machine", UserConfig = true }));
+
+                    Assert.Equal("The current HubCapp server version is not supported. Please contact an administrator.", (string)status["errorMessage"]);
+                    Assert.Equal("false", agent.Request("hubcap/validserver"));
+                }
+            }
+        }
+
+        /// <summary>
+        /// A message that the poll loop hands on while the agent's thread is busy waits for it.
+        /// </summary>
+        [Fact]
+        public void HubMessagesRunOnTheAgentsThread()
+        {
+            using (Agent agent = new Agent())
+            {
+                agent.Request("hubcap/settings", "PUT",
+                    new { HubCappServer = StubHost.GatewayUrl, HubCappLicense = "licence", HubCappMachine = "machine", UserConfig = true });
+                HubCappConnector connector = (HubCappConnector)agent.Member("AgentConnector");
+                Task delivered = null;
+                bool early = true;
+
+                agent.Invoke(() =>
+                {
+                    delivered = Task.Run(() => HubCappServerTests.Deliver(connector, "GetVersion"));
+                    early = delivered.Wait(1000);
+                });
+
+                Assert.False(early);
+                Assert.True(delivered.Wait(10000));
             }
         }
 

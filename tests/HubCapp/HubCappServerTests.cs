@@ -1,5 +1,10 @@
+using System;
+using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using HubCapp.API;
+using Microsoft.CSharp;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -58,6 +63,32 @@ namespace Telrino.Tests.HubCapp
             Assert.Equal(message, error.Message);
         }
 
+        /// <summary>
+        /// In a process of its own: this test host ignores what a finalizer throws.
+        /// </summary>
+        [Fact]
+        public void ARefusedServerIsFinalizedWithoutError()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "finalize-" + Guid.NewGuid().ToString("N") + ".exe");
+            CompilerParameters options = new CompilerParameters(new[] { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "HubCapp.API.dll") }, exe) { GenerateExecutable = true };
+            CompilerResults built = new CSharpCodeProvider().CompileAssemblyFromSource(options,
+                "class Finalize { static void Main() { try { new HubCapp.API.HubCappServer(\"x\", \"\", \"m\"); } catch (System.Exception) { }"
+                + " System.GC.Collect(); System.GC.WaitForPendingFinalizers(); } }");
+            Assert.Empty(built.Errors);
+            try
+            {
+                using (Process run = Process.Start(new ProcessStartInfo("mono", exe) { UseShellExecute = false }))
+                {
+                    run.WaitForExit();
+                    Assert.Equal(0, run.ExitCode);
+                }
+            }
+            finally
+            {
+                File.Delete(exe);
+            }
+        }
+
         [Fact]
         public void ConnectIsRefusedByTheLicenceCheck()
         {
@@ -83,6 +114,7 @@ namespace Telrino.Tests.HubCapp
             Deliver(connector, "Rate", 0.563);
             Deliver(connector, "TakeRate", 1.5);
             Deliver(connector, "Unknown");
+            Deliver(connector, null);
 
             Assert.Equal(new object[] { "ping", 0.563, 1.5 }, connector.Received);
         }
