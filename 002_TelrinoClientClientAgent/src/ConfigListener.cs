@@ -22,6 +22,11 @@ namespace Telrino.Client.ClientAgent
         private const int DefaultMaxPortNumber = 18000;
 
         /// <summary>
+        /// How long Terminate waits for the listener to close.
+        /// </summary>
+        private static readonly TimeSpan CloseTimeout = TimeSpan.FromSeconds(5);
+
+        /// <summary>
         /// Extensions whose content the handler returns as base64 text (see WebConfigHandler.LoadResources).
         /// </summary>
         private static readonly string[] binaryTypes = { ".png", ".woff", ".woff2", ".ttf" };
@@ -89,14 +94,18 @@ namespace Telrino.Client.ClientAgent
         #region Public methods
 
         /// <summary>
-        /// Stops listening; calling it again does nothing.
+        /// Stops listening; calling it again does nothing. The close runs on a thread of its own,
+        /// so the agent's exit does not wait on one that never ends.
         /// </summary>
         public void Terminate()
         {
             HttpListener stopping = Interlocked.Exchange(ref listener, null);
             if (stopping != null)
             {
-                stopping.Close();
+                Thread closing = new Thread(stopping.Close);
+                closing.IsBackground = true;
+                closing.Start();
+                closing.Join(CloseTimeout);
             }
         }
 

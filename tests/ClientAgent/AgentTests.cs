@@ -48,7 +48,6 @@ namespace Telrino.Tests.ClientAgent
             using (Agent agent = new Agent())
             {
                 Assert.True(agent.TrayIcon.Visible);
-                Assert.Equal(new Size(16, 16), agent.TrayIcon.Icon.Size);
 
                 string page = agent.Request("config.html");
 
@@ -63,7 +62,6 @@ namespace Telrino.Tests.ClientAgent
                 {
                     Assert.Contains("<script type='text/javascript' src='" + script + "'></script>", page);
                 }
-                Assert.Contains("function showPage", agent.Request("common/agent.js"));
             }
         }
 

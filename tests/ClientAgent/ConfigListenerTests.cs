@@ -2,6 +2,9 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Telrino.Client.ClientAgent;
 using Xunit;
 
@@ -60,6 +63,38 @@ namespace Telrino.Tests.ClientAgent
             {
                 listener.Terminate();
                 busy.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The agent's exit does not wait on a listener that cannot close: here another thread holds
+        /// its lock.
+        /// </summary>
+        [Fact]
+        public void TerminateReturnsWhenTheListenerCannotClose()
+        {
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            ConfigListener listener = new ConfigListener(StubHost.FreePort(), 0);
+            object listenerLock = typeof(HttpListener).GetField("_internalLock", flags)
+                .GetValue(typeof(ConfigListener).GetField("listener", flags).GetValue(listener));
+            ManualResetEventSlim held = new ManualResetEventSlim();
+            ManualResetEventSlim release = new ManualResetEventSlim();
+            new Thread(() =>
+            {
+                lock (listenerLock)
+                {
+                    held.Set();
+                    release.Wait();
+                }
+            }).Start();
+            held.Wait();
+            try
+            {
+                Assert.True(Task.Run(() => listener.Terminate()).Wait(TimeSpan.FromSeconds(30)));
+            }
+            finally
+            {
+                release.Set();
             }
         }
     }

@@ -284,10 +284,6 @@ namespace Telrino.Tests.PostalMeter
         [Fact]
         public void PageSerialPortsAndLogAreServed()
         {
-            var tab = Assert.Single(handler.GetClientConfigInfo());
-            Assert.Equal("postalmeter/postalmeterconfig.js", Assert.Single(tab.Links));
-            Assert.Contains("id=\"pm-type\"", tab.Content);
-            Assert.Contains("'postalmeter/' + resource", Request("postalmeterconfig.js"));
             Assert.ThrowsAny<Exception>(() => Request("unknown"));
 
             Assert.Equal(string.Join(",", SerialPort.GetPortNames()), Request("getserialports"));

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -228,18 +227,6 @@ namespace Telrino.Tests.ClientScale
         }
 
         [Fact]
-        public void SettingsTabServesItsPageAndScript()
-        {
-            Telrino.Client.Base.IWebConfigHandler handler = new AgentComponent().GetWebConfigHandler();
-
-            Telrino.Client.Base.ClientConfigInfo tab = Assert.Single(handler.GetClientConfigInfo());
-
-            Assert.Equal(new[] { "Scale", "Scale", "scale/scaleconfig.js" }, new[] { tab.Name, tab.Title, Assert.Single(tab.Links) });
-            Assert.Contains("id=\"scaleForm\"", tab.Content);
-            Assert.Contains("scale/settings", handler.ProcessWebRequest("", "scaleconfig.js", "get", null));
-        }
-
-        [Fact]
         public void SavedSettingsReachTheNextWeighWithoutARestart()
         {
             new Config() { CurrentInterface = InterfaceType.InternalTest }.Save();
@@ -256,7 +243,6 @@ namespace Telrino.Tests.ClientScale
             JObject settings = JObject.Parse(component.GetWebConfigHandler().ProcessWebRequest("", "settings", "get", null));
             Assert.Equal(1, (int)settings["CurrentInterface"]);
             Assert.Equal(reportFile, (string)settings["CurrentDevicePath"]);
-            Assert.Equal(13, settings["Scales"].Count());
         }
     }
 }

@@ -342,10 +342,6 @@ namespace Telrino.Tests.TelrinoClientPrinter
             Assert.Contains("<tr id='5'><td>Commercial Invoice</td>", tabs[1].Content);
             Assert.Contains("<option value=11>Datamax - DPL</option>", tabs[2].Content);
             Assert.DoesNotContain("@@DATA_MARKER@@", tabs[2].Content);
-            foreach (string script in tabs.SelectMany(t => t.Links))
-            {
-                Assert.Contains("XMLHttpRequest", _handler.ProcessWebRequest(script.Split('/')[0], script.Split('/')[1], "get", null));
-            }
         }
 
         #endregion

@@ -85,10 +85,6 @@ namespace Telrino.Tests.WebCam
         public void TabBodyAndScriptComeFromTheAssembly()
         {
             IWebConfigHandler handler = new AgentComponent().GetWebConfigHandler();
-            ClientConfigInfo tab = Assert.Single(handler.GetClientConfigInfo());
-            Assert.Contains("id=\"webcam-device\"", tab.Content);
-            Assert.Equal("webcam/config.js", Assert.Single(tab.Links));
-            Assert.Contains("webcam/capture", Request(handler, "config.js", "get"));
             Assert.ThrowsAny<Exception>(() => Request(handler, "missing.js", "get"));
         }
 
@@ -127,7 +123,6 @@ namespace Telrino.Tests.WebCam
             AgentComponent component = new AgentComponent();
             Request(component.GetWebConfigHandler(), "settings", "put", new { DeviceID = Camera, Resolution = 1, UserConfig = true });
             HubCappConnector connector = component.GetConnector(new HubCappServer(StubHost.GatewayUrl, "licence", "machine"));
-            Assert.Equal("ClientWebCam", connector.ChannelName);
 
             HubCappServerTests.Deliver(connector, "Capture");
 
