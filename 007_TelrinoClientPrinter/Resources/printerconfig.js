@@ -38,8 +38,7 @@ var printerConfig = (function () {
             document.getElementById('thermalPrinter').value = settings.thermalPrinter || '';
             document.getElementById('laserPrinter').value = settings.laserPrinter || '';
             document.getElementById('formPrinter').value = settings.formPrinter || '';
-            // The agent reports 1 for Datamax and 0 for the EPL and ZPL printers.
-            document.getElementById('thermalFormat').value = settings.thermalFormat === 1 ? '2' : '0';
+            document.getElementById('thermalFormat').value = String(settings.thermalFormat);
             document.getElementById('userConfig').checked = settings.userConfig;
         });
     }

@@ -21,23 +21,19 @@ namespace Telrino.Client.Printer
             printers = new string[PrinterSettings.InstalledPrinters.Count];
             for (int i = 0; i < PrinterSettings.InstalledPrinters.Count; i++)
                 printers[i] = PrinterSettings.InstalledPrinters[i];
+            // The page's format list: 0 Eltron, 1 Zebra, 2 Datamax, as WebConfigHandler saves them.
             switch (config.GetCurrentFormat(userName))
             {
-                //zebra and eltron both use thermal printer format widget so grab value to select the widget
+                // Any format not listed, including None, shows Eltron at index 0.
                 case (int)OutputFormat.Eltron:
-                case (int)OutputFormat.Zebra:
-                // Any format not listed, including None, falls back to the thermal widget at index
-                // 0.
                 default:
-                    thermalFormat = 0; //TPLSettingsWidget
+                    thermalFormat = 0;
                     break;
-                // Widget indexes 0, 1 and 2 must match the order of the settings widgets that read
-                // thermalFormat.
+                case (int)OutputFormat.Zebra:
+                    thermalFormat = 1;
+                    break;
                 case (int)OutputFormat.Datamax:
-                    thermalFormat = 1; //DMPLSettingsWidget
-                    break;
-                case (int)OutputFormat.ESCP:
-                    thermalFormat = 2; //POSSettingsWidget
+                    thermalFormat = 2;
                     break;
             }
             thermalPrinter = config.GetCurrentPrinter(userName);

@@ -228,7 +228,7 @@ namespace Telrino.Client.Printer
                     // and anything else throws.
                     return;
                 }
-                if (format == OutputFormat.Image)
+                if (format == OutputFormat.Image || format == OutputFormat.PNG16M || format == OutputFormat.BMP16M)
                 {
                     PrintImage(content, stock);
                     return;

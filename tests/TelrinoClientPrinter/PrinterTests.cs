@@ -202,6 +202,16 @@ namespace Telrino.Tests.TelrinoClientPrinter
         }
 
         [Fact]
+        public void Png16mPicturePrintsOnTheThermalPrinter()
+        {
+            Request("printers", "put", new { thermalPrinter = "PDF", thermalFormat = 1, laserPrinter = "", formPrinter = "" });
+
+            string pdf = PrintedPdf(() => PrintItem(5, OutputFormat.PNG16M, Png()));
+
+            Assert.Equal(1, Pages(pdf));
+        }
+
+        [Fact]
         public void PdfDocumentPrintsAtItsOwnPageSizeWithItsCopies()
         {
             SetPrinters();
@@ -287,6 +297,7 @@ namespace Telrino.Tests.TelrinoClientPrinter
             Func<string, JObject> get = resource => JObject.Parse(reloaded.ProcessWebRequest("", resource, "get", null));
             JObject printers = get("printers");
             Assert.Equal("Zebra1", (string)printers["thermalPrinter"]);
+            Assert.Equal(1, (int)printers["thermalFormat"]);
             Assert.Equal("PDF", (string)printers["laserPrinter"]);
             Assert.Equal("Form1", (string)printers["formPrinter"]);
             Assert.True((bool)printers["userConfig"]);
