@@ -10,9 +10,10 @@
         el('pm-result').textContent = text || '';
     }
 
-    function request(resource, method, body) {
+    // A refused request answers its failure text where one is given.
+    function request(resource, method, body, failure) {
         return fetch('postalmeter/' + resource, { method: method, body: body }).then(function (response) {
-            return response.text();
+            return response.ok || failure === undefined ? response.text() : failure;
         });
     }
 
@@ -78,7 +79,7 @@
             var file = this.files[0];
             if (file) {
                 file.text().then(function (xml) {
-                    return request('import', 'PUT', xml);
+                    return request('import', 'PUT', xml, 'Import failed.');
                 }).then(show);
             }
         };

@@ -247,19 +247,13 @@ namespace Telrino.Client.PostalMeter
         }
 
         /// <summary>
-        /// Each tick adds one interval to the idle counter, and the counter resets whenever the
-        /// piece count rises. For example, a 30-second timeout fires after 30 ticks with no new
-        /// pieces. The timer is re-armed only at the end, so a timeout stops polling.
+        /// Each poll reads the batch first; the idle counter resets whenever the piece count rises,
+        /// is then tested and gains one interval. For example, a 30-second timeout fires on the
+        /// 30th tick with no new pieces. The timer is re-armed only at the end, so a timeout stops
+        /// polling.
         /// </summary>
         private void MonitorBatch( )
         {
-            BatchTimeOutCount += (int)BatchTimer.Interval;
-            if( BatchTimeOutCount >= BatchTimeOut )
-            {
-                Send( "BatchTimeOut", null );
-                return;
-            }
-
             BatchStatus status = Meter.BatchStatus( );
             if( status.Count > LastBatchCount )
             {
@@ -267,6 +261,13 @@ namespace Telrino.Client.PostalMeter
                 LastBatchCount = status.Count;
                 BatchTimeOutCount = 0;
             }
+
+            if( BatchTimeOutCount >= BatchTimeOut )
+            {
+                Send( "BatchTimeOut", null );
+                return;
+            }
+            BatchTimeOutCount += (int)BatchTimer.Interval;
             BatchTimer.Enabled = true;
         }
 

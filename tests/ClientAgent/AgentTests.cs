@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Net;
@@ -159,6 +160,35 @@ namespace Telrino.Tests.ClientAgent
 
                 Assert.False(early);
                 Assert.True(delivered.Wait(10000));
+            }
+        }
+
+        /// <summary>
+        /// The Postal Meter tab's script, run by node on a bare page that fetches from the agent.
+        /// </summary>
+        [Fact]
+        public void PostalMeterTabShowsARefusedImport()
+        {
+            using (Agent agent = new Agent())
+            {
+                string script = "var fields = {}; function field(id) { return fields[id] || (fields[id] = {}); }"
+                    + "global.document = { readyState: 'complete', getElementById: field };"
+                    + "var agentFetch = fetch; global.fetch = function (url, options) { return agentFetch('" + agent.Url + "' + url, options); };"
+                    + agent.Request("postalmeter/postalmeterconfig.js")
+                    + "field('pm-import').onchange.call({ files: [{ text: function () { return Promise.resolve('not xml'); } }] });"
+                    + "var shown = setInterval(function () { if ('textContent' in field('pm-result')) { console.log(field('pm-result').textContent); clearInterval(shown); } }, 50);";
+                ProcessStartInfo start = new ProcessStartInfo("node") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+                using (Process node = Process.Start(start))
+                {
+                    node.StandardInput.Write(script);
+                    node.StandardInput.Close();
+                    Task<string> shown = node.StandardOutput.ReadLineAsync();
+                    bool answered = shown.Wait(TimeSpan.FromSeconds(20));
+                    node.Kill();
+
+                    Assert.True(answered, "the tab showed nothing");
+                    Assert.Equal("Import failed.", shown.Result);
+                }
             }
         }
 

@@ -143,7 +143,7 @@ namespace Telrino.Tests.PostalMeter
             }
             Assert.Equal(1, Count("BatchStatus returned ('2', '1.126')"));
             Thread.Sleep(3500);
-            Assert.Equal(6, Count("Calling BatchStatus"));
+            Assert.Equal(7, Count("Calling BatchStatus"));
 
             HubCappServerTests.Deliver(connector, "CloseBatch");
             Assert.Contains("Calling CloseBatch", Log());
@@ -210,7 +210,7 @@ namespace Telrino.Tests.PostalMeter
                 Thread.Sleep(100);
             }
             Thread.Sleep(3500);
-            Assert.Equal(4, Count("Calling BatchStatus"));
+            Assert.Equal(5, Count("Calling BatchStatus"));
 
             HubCappServerTests.Deliver(connector, "CloseBatch");
             HubCappServerTests.Deliver(connector, "MeterDisconnect", true);
