@@ -128,29 +128,37 @@ namespace HubCapp.API
             {
                 return;
             }
+            if (Context == null)
+            {
+                Run(handler, message.payLoad);
+            }
+            else
+            {
+                Context.Send(state => Run(handler, message.payLoad), null);
+            }
+        }
+        #endregion
+
+        #region Private methods
+        /// <summary>
+        /// Calls the handler; what it throws is published as an error on the channel.
+        /// </summary>
+        private void Run(MethodInfo handler, string payLoad)
+        {
             try
             {
                 ParameterInfo[] parameters = handler.GetParameters();
                 object[] arguments = parameters.Length == 0
                     ? null
-                    : new[] { JsonSerializer.Deserialize(parameters[0].ParameterType, message.payLoad) };
-                if (Context == null)
-                {
-                    handler.Invoke(this, arguments);
-                }
-                else
-                {
-                    Context.Send(state => handler.Invoke(this, arguments), null);
-                }
+                    : new[] { JsonSerializer.Deserialize(parameters[0].ParameterType, payLoad) };
+                handler.Invoke(this, arguments);
             }
             catch (Exception ex)
             {
                 Error((ex.InnerException ?? ex).Message);
             }
         }
-        #endregion
 
-        #region Private methods
         private bool Publish(string method, string payLoad, string channel, string responseToken)
         {
             HubCappMessage message = new HubCappMessage() { methodName = method, payLoad = payLoad };

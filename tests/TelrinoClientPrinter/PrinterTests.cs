@@ -20,8 +20,10 @@ namespace Telrino.Tests.TelrinoClientPrinter
     /// <summary>
     /// The printer component as the agent joins it. Raw labels land in the spooler stand-in's
     /// folder; documents go to the CUPS PDF queue "PDF" that .ci/run sets up, whose files appear
-    /// in ~/PDF.
+    /// in ~/PDF. The agent's page reads the printer list and settings too, and Mono's printer list
+    /// is not safe across threads, hence the agent tests' collection.
     /// </summary>
+    [Collection("QubeVu")]
     public class PrinterTests : IDisposable
     {
         private static readonly string[] ConfigFiles = { "Printer Setup.xml", "Document Configuration.xml", "Label Configuration.xml" };
