@@ -176,7 +176,8 @@ namespace Telrino.Tests.ClientAgent
                     + "var agentFetch = fetch; global.fetch = function (url, options) { return agentFetch('" + agent.Url + "' + url, options); };"
                     + agent.Request("postalmeter/postalmeterconfig.js")
                     + "field('pm-import').onchange.call({ files: [{ text: function () { return Promise.resolve('not xml'); } }] });"
-                    + "var shown = setInterval(function () { if ('textContent' in field('pm-result')) { console.log(field('pm-result').textContent); clearInterval(shown); } }, 50);";
+                    + "var shown = setInterval(function () { if ('textContent' in field('pm-result')) { console.log(field('pm-result').textContent); clearInterval(shown); } }, 50);"
+                    + "setTimeout(function () { }, 60000);";
                 ProcessStartInfo start = new ProcessStartInfo("node") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
                 using (Process node = Process.Start(start))
                 {
