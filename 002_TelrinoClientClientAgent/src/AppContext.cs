@@ -59,6 +59,7 @@ namespace Telrino.Client.ClientAgent
             catch (Exception e)
             {
                 MessageBox.Show(e.Message);
+                ProcessIcon.Display();
             }
         }
 
@@ -79,7 +80,7 @@ namespace Telrino.Client.ClientAgent
         {
             // Web requests stop before modules are told the application is ending, so no page
             // handler runs against a terminating module.
-            ConfigListener.Terminate();
+            ConfigListener?.Terminate();
 
             foreach (IAgentComponent component in AgentComponents)
             {

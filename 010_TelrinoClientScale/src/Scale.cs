@@ -116,9 +116,8 @@ namespace Telrino.Client.Scale
                                 msWaited += 250;
                                 rxInput += this.SerialPort.ReadExisting();
                             }
-                            // If the loop ran out of time, msWaited equals 2000 here. A reply that
-                            // completes exactly on the last poll is also counted as a timeout.
-                            if (msWaited >= 2000)
+                            // A reply still incomplete when the loop ran out of time is a timeout.
+                            if (!(rxInput.Contains("\u0002") && rxInput.Contains("\r")))
                             {
                                 isSuccessful = false;
                                 throw new ScaleException("Unable to read response from scale within timeout period.");
@@ -193,7 +192,7 @@ namespace Telrino.Client.Scale
 
                     int scalingFactor = Convert.ToInt16(inData.Data[1]);
                     int unitOfMeasurement = Convert.ToInt16(inData.Data[2]);
-                    double exponent = Convert.ToDouble(inData.Data[3]);
+                    double exponent = Convert.ToDouble((sbyte)inData.Data[3]);
                     decimal rawWeight, d4, d5;
 
                     d4 = Convert.ToDecimal(inData.Data[4]);
@@ -209,10 +208,9 @@ namespace Telrino.Client.Scale
                         rawWeight = d5 * new decimal(256) + d4;
                         if (exponent != 0)
                         {
-                            // The exponent byte is treated as negative by subtracting 256. For
-                            // example, 0xFF (255) gives 10^(255 - 256) = 10^-1, so a raw 300
-                            // becomes 30.0. An exponent of 0 leaves the raw value unscaled.
-                            rawWeight *= (decimal)Math.Pow(10, exponent - 256);
+                            // The exponent byte is signed. For example, 0xFF (-1) gives 10^-1, so
+                            // a raw 300 becomes 30.0. An exponent of 0 leaves the raw value unscaled.
+                            rawWeight *= (decimal)Math.Pow(10, exponent);
                         }
 
                         float rawWeightInGrams, rawWeightInOunce, rawWeightInKg;
@@ -262,10 +260,10 @@ namespace Telrino.Client.Scale
                                 this.Measurement.WeightMinor = Math.Round(rawWeightInGrams % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
                                 this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
-                            // An unknown unit code leaves Measurement at its reset values, yet the
-                            // read still counts as successful.
+                            // An unknown unit code reads no weight.
                             default:
                                 rawWeight = 0;
+                                this.Error("No weight could be read. The USB scale was not ready, out of range or mis-configured.");
                                 break;
                         }
                         isSuccessful = true;
@@ -276,6 +274,10 @@ namespace Telrino.Client.Scale
                         this.Error("No weight could be read. The USB scale was not ready, out of range or mis-configured.");
                     }
 
+                }
+                catch (ScaleException)
+                {
+                    throw;
                 }
                 catch (Exception Ex)
                 {
@@ -324,7 +326,7 @@ namespace Telrino.Client.Scale
                             rxInput += this.SerialPort.ReadExisting();
                         }
                         Logger.LogByteArray(Encoding.ASCII.GetBytes(rxInput), "Response", this.Config);
-                        if (msWaited >= 2000)
+                        if (!(rxInput.Contains("\u0002") && rxInput.Contains("\r")))
                         {
                             throw new ScaleException("Unable to read response from scale within timeout period.");
                         }
@@ -374,7 +376,7 @@ namespace Telrino.Client.Scale
                             rxInput += this.SerialPort.ReadExisting();
                         }
                         Logger.LogByteArray(Encoding.ASCII.GetBytes(rxInput), "Response", this.Config);
-                        if (msWaited >= 2000)
+                        if (!(rxInput.Contains("\u0002") && rxInput.Contains("\r")))
                         {
                             throw new ScaleException("Unable to read response from scale within timeout period.");
                         }
@@ -499,9 +501,8 @@ namespace Telrino.Client.Scale
                             txOutput = "EC,GET,48,\r\n";
                             this.SerialPort.Write(txOutput);
                             Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                            // The loop stops as soon as CR or LF arrives, but the check after it
-                            // needs both, so a reply ending only in "\r" is rejected.
-                            while (!(rxInput.Contains("\r")) && !(rxInput.Contains("\n")) && msWaited < 3000)
+                            // The loop waits for both CR and LF, as the check after it needs both.
+                            while (!(rxInput.Contains("\r") && rxInput.Contains("\n")) && msWaited < 3000)
                             {
                                 System.Threading.Thread.Sleep(250);
                                 msWaited += 250;
@@ -540,7 +541,7 @@ namespace Telrino.Client.Scale
                             txOutput = "EC,GET,47,\r\n";
                             this.SerialPort.Write(txOutput);
                             Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                            while (!(rxInput.Contains("\r")) && !(rxInput.Contains("\n")) && msWaited < 3000)
+                            while (!(rxInput.Contains("\r") && rxInput.Contains("\n")) && msWaited < 3000)
                             {
                                 System.Threading.Thread.Sleep(250);
                                 msWaited += 250;
@@ -576,7 +577,7 @@ namespace Telrino.Client.Scale
                             txOutput = "EC,GET,46,\r\n";
                             this.SerialPort.Write(txOutput);
                             Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                            while (!(rxInput.Contains("\r")) && !(rxInput.Contains("\n")) && msWaited < 3000)
+                            while (!(rxInput.Contains("\r") && rxInput.Contains("\n")) && msWaited < 3000)
                             {
                                 System.Threading.Thread.Sleep(250);
                                 msWaited += 250;
@@ -612,7 +613,7 @@ namespace Telrino.Client.Scale
                             txOutput = "EC,GET,45,\r\n";
                             this.SerialPort.Write(txOutput);
                             Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                            while (!(rxInput.Contains("\r")) && !(rxInput.Contains("\n")) && msWaited < 3000)
+                            while (!(rxInput.Contains("\r") && rxInput.Contains("\n")) && msWaited < 3000)
                             {
                                 System.Threading.Thread.Sleep(250);
                                 msWaited += 250;
@@ -942,7 +943,7 @@ namespace Telrino.Client.Scale
                         txOutput = "\x02" + "M" + "\x03" + "\r" + "\n";
                         this.SerialPort.Write(txOutput);
                         Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                        while (!(rxInput.Contains("\r")) && !(rxInput.Contains("\n")) && msWaited < 8000)
+                        while (!(rxInput.Contains("\r") && rxInput.Contains("\n")) && msWaited < 8000)
                         {
                             System.Threading.Thread.Sleep(250);
                             msWaited += 250;
@@ -1078,6 +1079,10 @@ namespace Telrino.Client.Scale
                                                     weight = (float)Math.Round((lbs + (ozs * 0.0625f)), 5, MidpointRounding.AwayFromZero);
                                                     this.Measurement.WeightMajor = lbs.ToString();
                                                     this.Measurement.WeightMinor = ozs.ToString();
+                                                }
+                                                else
+                                                {
+                                                    throw new Exception();
                                                 }
                                                 break;
                                             }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Reflection;
 using System.Threading;
@@ -28,12 +30,16 @@ namespace Telrino.Tests.ClientAgent
         private readonly Control invoker = ui.Value;
         private AppContext context;
 
-        public Agent()
+        /// <summary>
+        /// Starts the agent with the given Setup.xml text, by default one naming a free port; a
+        /// message box that the start shows is closed as the user would close it.
+        /// </summary>
+        public Agent(string setupText = null)
         {
             int port = StubHost.FreePort();
             Url = "http://127.0.0.1:" + port + "/";
             string setup = AppDomain.CurrentDomain.BaseDirectory + "Setup.xml";
-            File.WriteAllText(setup, string.Format("<Setup><ConfigListner><MinPortNumber>{0}</MinPortNumber><MaxPortNumber>{0}</MaxPortNumber></ConfigListner></Setup>", port));
+            File.WriteAllText(setup, setupText ?? string.Format("<Setup><ConfigListner><MinPortNumber>{0}</MinPortNumber><MaxPortNumber>{0}</MaxPortNumber></ConfigListner></Setup>", port));
             ManualResetEventSlim started = new ManualResetEventSlim();
             runs.Add(() =>
             {
@@ -42,9 +48,28 @@ namespace Telrino.Tests.ClientAgent
                 Application.Run(context);
                 ended.Set();
             });
-            bool up = started.Wait(TimeSpan.FromSeconds(60));
+            int waited = 0;
+            while (!started.Wait(TimeSpan.FromSeconds(1)) && ++waited < 60)
+            {
+                CloseMessageBoxes();
+            }
+            bool up = started.IsSet;
             File.Delete(setup);
             Assert.True(up, "the agent did not start");
+        }
+
+        /// <summary>
+        /// Closes the open forms (a message box is one) from the agent's thread.
+        /// </summary>
+        private void CloseMessageBoxes()
+        {
+            invoker.BeginInvoke((Action)(() =>
+            {
+                foreach (Form form in new List<Form>(Application.OpenForms.Cast<Form>()))
+                {
+                    form.Close();
+                }
+            }));
         }
 
         private static Control StartUiThread()

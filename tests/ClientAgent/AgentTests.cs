@@ -206,6 +206,16 @@ namespace Telrino.Tests.ClientAgent
         }
 
         [Fact]
+        public void ABrokenSetupFileStillShowsTheTrayIconWhoseExitEndsTheProgram()
+        {
+            Agent agent = new Agent("<Setup>");
+
+            Assert.True(agent.TrayIcon.Visible);
+            agent.Exit();
+            Assert.False(agent.Running);
+        }
+
+        [Fact]
         public void ExitFromTheTrayMenuEndsTheProgram()
         {
             Agent agent = new Agent();
