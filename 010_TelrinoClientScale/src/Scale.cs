@@ -1125,10 +1125,14 @@ namespace Telrino.Client.Scale
                                     Logger.LogByteArray(myByte, "Response", this.Config);
                                 }
                                 // The loop carries on after a frame is decoded, so Weight ends up
-                                // from the last complete frame seen in the 3000 ms window. If no
-                                // frame arrives, nothing is set and the method still returns true.
+                                // from the last complete frame seen in the 3000 ms window.
                                 this.Measurement.Weight = weight.ToString();
+                                flag = true;
                             }
+                        }
+                        if (!flag)
+                        {
+                            throw new ScaleException("No weight could be read. The scale was not ready, out of range or mis-configured.");
                         }
                         #endregion
                         break;

@@ -150,6 +150,17 @@ namespace Telrino.Tests.ClientScale
             }
         }
 
+        [Fact]
+        public void ASalterScaleThatSendsNoFrameIsAnError()
+        {
+            // The device end plays a model that speaks only when asked, so no frame arrives.
+            using (SerialLine silent = new SerialLine("MettlerToledo", "12.5"))
+            {
+                ScaleException error = Assert.Throws<ScaleException>(() => SerialScale(SerialScaleType.SalterBrecknell335, silent.ScalePort).Weigh());
+                Assert.Equal("No weight could be read. The scale was not ready, out of range or mis-configured.", error.Message);
+            }
+        }
+
         [Theory]
         [InlineData(SerialScaleType.PitneyBowesJ0JNJBImperial)]
         [InlineData(SerialScaleType.PitneyBowesJ0JNJBMetric)]
