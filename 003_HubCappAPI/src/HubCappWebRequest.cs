@@ -68,9 +68,9 @@ namespace HubCapp.API
                         // errors too.
                         throw new WebException(webResponse.StatusDescription);
                     }
-                    // The decoder follows the charset the server reports in its reply, not the
-                    // UTF-8 used for the request.
-                    using (var reader = new StreamReader(webResponse.GetResponseStream(), Encoding.GetEncoding(webResponse.CharacterSet)))
+                    // The decoder follows the charset the server names in its reply, not the
+                    // UTF-8 used for the request; a reply that names none is read as JSON's UTF-8.
+                    using (var reader = new StreamReader(webResponse.GetResponseStream(), webResponse.ContentType.ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(webResponse.CharacterSet) : Encoding.UTF8))
                     {
                         responseText = reader.ReadToEnd();
                     }
@@ -158,7 +158,7 @@ namespace HubCapp.API
                     }
                     using (var stream = webResponse.GetResponseStream())
                     {
-                        using (var reader = new StreamReader(stream, Encoding.GetEncoding(webResponse.CharacterSet)))
+                        using (var reader = new StreamReader(stream, webResponse.ContentType.ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(webResponse.CharacterSet) : Encoding.UTF8))
                         {
                             responseText = reader.ReadToEnd();
                         }

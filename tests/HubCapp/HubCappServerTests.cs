@@ -3,6 +3,8 @@ using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Text;
 using HubCapp.API;
 using Microsoft.CSharp;
 using Newtonsoft.Json;
@@ -103,6 +105,33 @@ namespace Telrino.Tests.HubCapp
             Assert.True(server.IsLicenseError());
             Assert.False(connector.IsLicensed());
             Assert.False(connector.IsConnected());
+        }
+
+        [Fact]
+        public void AJsonReplyThatNamesNoCharsetIsReadAsUtf8()
+        {
+            string json = "{\"Version\":\"Z\u00fcrich\"}";
+            int port = StubHost.FreePort();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            try
+            {
+                listener.BeginGetContext(result =>
+                {
+                    HttpListenerResponse response = listener.EndGetContext(result).Response;
+                    byte[] body = Encoding.UTF8.GetBytes(json);
+                    response.ContentType = "application/json";
+                    response.OutputStream.Write(body, 0, body.Length);
+                    response.Close();
+                }, null);
+
+                Assert.Equal(json, HubCappWebRequest.Create("http://127.0.0.1:" + port + "/api/version").SendRequest<string>());
+            }
+            finally
+            {
+                listener.Close();
+            }
         }
 
         [Fact]
