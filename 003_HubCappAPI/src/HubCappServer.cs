@@ -480,9 +480,12 @@ namespace HubCapp.API
             try
             {
                 HttpWebRequest request = result.AsyncState as HttpWebRequest;
-                WebResponse response = request.EndGetResponse(result);
-                var reader = new StreamReader(response.GetResponseStream());
-                PollingResponse pollResponse = JsonSerializer.Deserialize<PollingResponse>(reader.ReadToEnd());
+                PollingResponse pollResponse;
+                using (WebResponse response = request.EndGetResponse(result))
+                {
+                    var reader = new StreamReader(response.GetResponseStream());
+                    pollResponse = JsonSerializer.Deserialize<PollingResponse>(reader.ReadToEnd());
+                }
                 if (pollResponse.Status == PollingStatus.Data &&
                     Connectors.Count > 0)
                 {
