@@ -253,8 +253,11 @@ namespace HubCapp.API
                         }
                     }
                 }
-                // restart timer
-                ConnectionTimer.Start();
+                // restart timer, unless a licence error or Disconnect removed it
+                if (ConnectionTimer != null)
+                {
+                    ConnectionTimer.Start();
+                }
             }
         }
 
@@ -491,7 +494,7 @@ namespace HubCapp.API
                 {
                     foreach (MessagePayload message in pollResponse.Messages)
                     {
-                        foreach (HubCappConnector connector in Connectors)
+                        foreach (HubCappConnector connector in Connectors.ToArray())
                         {
                             if (connector.ChannelName == message.Channel)
                             {
@@ -668,9 +671,9 @@ namespace HubCapp.API
 
         internal string CheckProtocol(string serverUrl)
         {
-            serverUrl = serverUrl.ToLower();
+            string scheme = serverUrl.ToLower();
 
-            if (!serverUrl.StartsWith("http://") && !serverUrl.StartsWith("https://"))
+            if (!scheme.StartsWith("http://") && !scheme.StartsWith("https://"))
             {
                 serverUrl = "https://" + serverUrl;
             }

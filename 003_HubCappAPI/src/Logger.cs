@@ -119,10 +119,13 @@ namespace HubCapp.API
         public override string ToString()
         {
             // Reading empties the buffer, so a second call returns only what was written in
-            // between. This read is not taken under _syncObject.
-            var debugString = _stringBuilder.ToString();
-            _stringBuilder.Clear();
-            return debugString;
+            // between.
+            lock (_syncObject)
+            {
+                var debugString = _stringBuilder.ToString();
+                _stringBuilder.Clear();
+                return debugString;
+            }
         }
     }
 }
