@@ -253,8 +253,11 @@ namespace HubCapp.API
                         }
                     }
                 }
-                // restart timer
-                ConnectionTimer.Start();
+                // restart timer, unless a licence error or Disconnect removed it
+                if (ConnectionTimer != null)
+                {
+                    ConnectionTimer.Start();
+                }
             }
         }
 
@@ -480,15 +483,18 @@ namespace HubCapp.API
             try
             {
                 HttpWebRequest request = result.AsyncState as HttpWebRequest;
-                WebResponse response = request.EndGetResponse(result);
-                var reader = new StreamReader(response.GetResponseStream());
-                PollingResponse pollResponse = JsonSerializer.Deserialize<PollingResponse>(reader.ReadToEnd());
+                PollingResponse pollResponse;
+                using (WebResponse response = request.EndGetResponse(result))
+                {
+                    var reader = new StreamReader(response.GetResponseStream());
+                    pollResponse = JsonSerializer.Deserialize<PollingResponse>(reader.ReadToEnd());
+                }
                 if (pollResponse.Status == PollingStatus.Data &&
                     Connectors.Count > 0)
                 {
                     foreach (MessagePayload message in pollResponse.Messages)
                     {
-                        foreach (HubCappConnector connector in Connectors)
+                        foreach (HubCappConnector connector in Connectors.ToArray())
                         {
                             if (connector.ChannelName == message.Channel)
                             {
@@ -665,9 +671,9 @@ namespace HubCapp.API
 
         internal string CheckProtocol(string serverUrl)
         {
-            serverUrl = serverUrl.ToLower();
+            string scheme = serverUrl.ToLower();
 
-            if (!serverUrl.StartsWith("http://") && !serverUrl.StartsWith("https://"))
+            if (!scheme.StartsWith("http://") && !scheme.StartsWith("https://"))
             {
                 serverUrl = "https://" + serverUrl;
             }
