@@ -136,11 +136,8 @@ namespace msoneproxy
                 machIndex += 1;
             }
 
-            // The save search does not use the alternate folder, so a configuration loaded from
-            // there is written to a different file, or not written at all when neither fallback
-            // exists.
-            string configFilePath = Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
-            configFilePath += "\\LorriRa\\msoneproxy\\msoneproxy.dll.config";
+            // The configuration is written back to the file it was loaded from, wherever that was.
+            string configFilePath = _mConfigFilePath;
             bool bFound = File.Exists(configFilePath);
             if (!bFound)
             {

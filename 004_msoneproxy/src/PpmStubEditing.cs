@@ -1028,6 +1028,11 @@ object tempdatatoSend = datatoSend;
                 if (asynRecv.AsyncWaitHandle.WaitOne(timeOutValue, false))
                 {
                     int bytesRec = _socket.EndReceive(asynRecv);
+                    // No bytes means the server closed the connection before the end tag came.
+                    if (bytesRec == 0)
+                    {
+                        throw new System.Exception("Connection closed before the complete response");
+                    }
 
                     char[] chars = new char[bytesRec + 1];
                     d.GetChars(buffer, 0, bytesRec, chars, 0);
@@ -1099,6 +1104,10 @@ object tempdatatoSend = datatoSend;
         }  
         catch (System.Net.Sockets.SocketException ex)  
         {  
+            if (_socket != null)
+            {
+                _socket.Close();
+            }
             throw ex;  
         }  
     }

@@ -16,6 +16,7 @@ namespace msoneproxy
         private int _mPort;
         private bool _isIPv6;
         private byte[] _mReceived;
+        private Decoder _mDecoder = Encoding.Unicode.GetDecoder();
         AsyncCallback _asyncCallBackDelegate;
         IAsyncResult _mAsyncResult;
         public event dataReceivedDelegate receivedDataEvent;
@@ -98,6 +99,8 @@ namespace msoneproxy
             }
             catch (SocketException se)
             {
+                if (_socClient != null)
+                    _socClient.Close();
                 throw se;
             }
 
@@ -148,16 +151,27 @@ namespace msoneproxy
                 {
                     // Retrieve number of bytes received          
                     noOfBytes = _socClient.EndReceive(asyn);
+                    // No bytes means the remote side has closed the connection, so the socket is
+                    // closed and the loop ends.
+                    if (noOfBytes == 0)
+                    {
+                        _socClient.Close();
+                        return;
+                    }
                     char[] chars = new char[noOfBytes + 1];
 
-                    Decoder d = Encoding.Unicode.GetDecoder();
                     // Encoding.Unicode is UTF-16 little-endian, so 20 received bytes decode to 10
-                    // characters.
-                    d.GetChars(_mReceived, 0, noOfBytes, chars, 0);
-                    string data = new String(chars);
-                    // This throws if nobody has subscribed. The empty catch below then ends the
-                    // loop silently, because the rearm is never reached.
-                    receivedDataEvent(data);
+                    // characters. The one decoder keeps a character split between two reads.
+                    string data = new String(chars, 0, _mDecoder.GetChars(_mReceived, 0, noOfBytes, chars, 0));
+                    // This throws if nobody has subscribed. A handler's exception is caught here, so
+                    // the next read is still armed.
+                    try
+                    {
+                        receivedDataEvent(data);
+                    }
+                    catch (Exception)
+                    {
+                    }
 
                     // Reuses the same _mReceived buffer. The handler must be finished with the
                     // previous data before the next read completes.
@@ -194,8 +208,7 @@ namespace msoneproxy
                     noOfBytes = _socClient.EndReceive(tmpIAsyncresult);
                     char[] chars = new char[noOfBytes + 1];
                     Decoder d = Encoding.Unicode.GetDecoder();
-                    d.GetChars(tmpBuffer, 0, noOfBytes, chars, 0);
-                    string strReceivedData = new String(chars);
+                    string strReceivedData = new String(chars, 0, d.GetChars(tmpBuffer, 0, noOfBytes, chars, 0));
                     receiveData += strReceivedData;
                 }
                 else

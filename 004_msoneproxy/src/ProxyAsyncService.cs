@@ -89,16 +89,16 @@ namespace msoneproxy
         }
 
         /// <summary>
-        /// With one piece, the whole chunk is analysed as is. With several pieces, each piece is
-        /// rebuilt as "&lt;?xml" + piece. A stored partial tail is joined onto the first piece
-        /// only.
+        /// A chunk that is one whole envelope, with no stored partial tail, is analysed as is.
+        /// Otherwise each piece is rebuilt as "&lt;?xml" + piece. A stored partial tail is joined
+        /// onto the first piece only.
         /// </summary>
         private void receivedData(string data)
         {
 
             string[] finalData = data.Split(_stringSpliter, StringSplitOptions.RemoveEmptyEntries);
 
-            if (finalData.Length == 1)
+            if (finalData.Length == 1 && !_hasPartialContent && data.Contains("</MS1ApiResponse>"))
             {
                 analyzeData(ref data);
             }
@@ -125,11 +125,8 @@ namespace msoneproxy
                         newData = "<?xml" + finalData[index];
                     }
 
-                    analyzeData(ref newData);
-
                     // If the last piece fails to parse, it is treated as incomplete and kept for
-                    // the next chunk. It has already been passed to analyzeData once at this
-                    // point.
+                    // the next chunk instead of being analysed.
                     if (index == finalData.Length - 1)
                     {
                         XmlDocument xmlDocument = new XmlDocument();
@@ -138,14 +135,17 @@ namespace msoneproxy
                         xmlDocument.XmlResolver = null;
                         try
                         {
-                            xmlDocument.LoadXml("<?xml" + finalData[index]);
+                            xmlDocument.LoadXml(newData);
                         }
                         catch
                         {
                             _hasPartialContent = true;
-                            _partialcontent = finalData[index];
+                            _partialcontent = newData.Substring(_stringSpliter[0].Length);
+                            break;
                         }
                     }
+
+                    analyzeData(ref newData);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Linq;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Xml.Linq;
 
 namespace Stubs.MsOneMeter
@@ -40,6 +41,7 @@ namespace Stubs.MsOneMeter
 
         private readonly object _sync = new object();
         private readonly TcpListener _push;
+        private readonly bool _split;
         private readonly List<TcpClient> _pushClients = new List<TcpClient>();
         private readonly Dictionary<string, Func<XElement, object>> _functions;
         private readonly Dictionary<string, long> _jobs = new Dictionary<string, long>
@@ -67,9 +69,10 @@ namespace Stubs.MsOneMeter
 
         #endregion
 
-        public Meter(TcpListener push)
+        public Meter(TcpListener push, bool split)
         {
             _push = push;
+            _split = split;
             _functions = new Dictionary<string, Func<XElement, object>>
             {
                 { "FundsManager.setPbpTransactionInProgessState", i => _transactionState = Text(i, "state") },
@@ -177,7 +180,7 @@ namespace Stubs.MsOneMeter
             counter.ResettablePieces += _pieceCount;
             counter.CumulativePieces += _pieceCount;
             _completedActions.Add(action);
-            Push(new XElement("AsynchMsg", new XElement("mailrunStatus", "mailrunComplete")));
+            Push(new XElement("AsynchMsg", new XElement("mailrunStatus", "mailrunComplete")), _pieceCount);
             return null;
         }
 
@@ -251,21 +254,29 @@ namespace Stubs.MsOneMeter
         #region Helpers
 
         /// <summary>
-        /// Sends an event envelope to every client of the push port, taking in the connections
-        /// that are waiting first; a client that has gone is dropped.
+        /// Sends an event envelope count times, in one write, to every client of the push port,
+        /// taking in the connections that are waiting first; a client that has gone is dropped.
+        /// Split, the last envelope's second half follows in a write of its own 200 ms later.
         /// </summary>
-        private void Push(XElement message)
+        private void Push(XElement message, uint count)
         {
             while (_push.Pending())
             {
                 _pushClients.Add(_push.AcceptTcpClient());
             }
-            byte[] bytes = Encoding.Unicode.GetBytes(Envelope(Guid.NewGuid().ToString(), "AsynchMsg", 0, string.Empty, message));
+            byte[] bytes = Encoding.Unicode.GetBytes(string.Concat(Enumerable.Range(0, (int)count)
+                .Select(i => Envelope(Guid.NewGuid().ToString(), "AsynchMsg", 0, string.Empty, message))));
+            int first = _split ? bytes.Length - bytes.Length / (int)count / 4 * 2 : bytes.Length;
             foreach (TcpClient client in _pushClients.ToArray())
             {
                 try
                 {
-                    client.GetStream().Write(bytes, 0, bytes.Length);
+                    client.GetStream().Write(bytes, 0, first);
+                    if (_split)
+                    {
+                        Thread.Sleep(200);
+                        client.GetStream().Write(bytes, first, bytes.Length - first);
+                    }
                 }
                 catch (Exception)
                 {

@@ -11,8 +11,10 @@ using System.Threading;
 namespace Stubs.MsOneMeter
 {
     /// <summary>
-    /// Usage: MsOneMeter.exe PORT [PUSHPORT]. Listens on 127.0.0.1:PORT for requests and on
-    /// 127.0.0.1:PUSHPORT (default PORT + 1) for event channels, until the process ends.
+    /// Usage: MsOneMeter.exe PORT [PUSHPORT [split|drop]]. Listens on 127.0.0.1:PORT for requests and
+    /// on 127.0.0.1:PUSHPORT (default PORT + 1) for event channels, until the process ends. As over a
+    /// poor link, split sends each push in two writes, the second from half-way through its last
+    /// envelope; drop sends half of each reply and then closes the connection.
     /// </summary>
     public static class Program
     {
@@ -24,14 +26,15 @@ namespace Stubs.MsOneMeter
             int pushPort = args.Length > 1 ? int.Parse(args[1]) : port + 1;
             TcpListener push = new TcpListener(IPAddress.Loopback, pushPort);
             push.Start();
-            Meter meter = new Meter(push);
+            string mode = args.Length > 2 ? args[2] : string.Empty;
+            Meter meter = new Meter(push, mode == "split");
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("Meter stand-in on port {0}, push port {1}", port, pushPort);
             while (true)
             {
                 TcpClient client = listener.AcceptTcpClient();
-                new Thread(() => Serve(meter, client)) { IsBackground = true }.Start();
+                new Thread(() => Serve(meter, client, mode == "drop")) { IsBackground = true }.Start();
             }
         }
 
@@ -39,7 +42,7 @@ namespace Stubs.MsOneMeter
         /// Reads UTF-16 text from one connection and answers every complete request envelope in it,
         /// until the client closes the connection.
         /// </summary>
-        private static void Serve(Meter meter, TcpClient client)
+        private static void Serve(Meter meter, TcpClient client, bool drop)
         {
             using (client)
             {
@@ -60,7 +63,11 @@ namespace Stubs.MsOneMeter
                             string request = text.ToString(0, end + EndTag.Length);
                             text.Remove(0, end + EndTag.Length);
                             byte[] reply = Encoding.Unicode.GetBytes(meter.Answer(request));
-                            stream.Write(reply, 0, reply.Length);
+                            stream.Write(reply, 0, drop ? reply.Length / 4 * 2 : reply.Length);
+                            if (drop)
+                            {
+                                return;
+                            }
                         }
                     }
                 }

@@ -3,6 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using msoneproxy;
 using Xunit;
 
@@ -165,6 +166,102 @@ namespace Telrino.Tests.MsOneProxy
             {
                 Connector.close(Meter);
             }
+        }
+
+        [Fact]
+        public void DeviceChangesAreSavedToTheFileTheConfigurationCameFrom()
+        {
+            string path = Connector.getConfigFilePath().Replace('\\', Path.DirectorySeparatorChar);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            try
+            {
+                File.WriteAllText(path, string.Empty);
+                Connector.updateDeviceConfig();
+                Assert.Contains("machineId=\"meter1\"", File.ReadAllText(path));
+            }
+            finally
+            {
+                Directory.Delete(Path.GetDirectoryName(path), true);
+            }
+        }
+
+        [Fact]
+        public void CallFailsWhenTheMeterClosesInTheMiddleOfItsReply()
+        {
+            int port = StubHost.Start(Stubs.MsOneMeter.Program.Main, StubHost.FreePort().ToString(), "drop");
+            Connector.open("meter2", "127.0.0.1", port);
+            try
+            {
+                Task call = Task.Run(() => new FundsManager("meter2").getMeterFunds_FundsUsed(new getMeterFunds_FundsUsedINPara()));
+                Assert.True(((IAsyncResult)call).AsyncWaitHandle.WaitOne(10000));
+                Assert.True(call.IsFaulted);
+            }
+            finally
+            {
+                Connector.close("meter2");
+            }
+        }
+
+        [Theory]
+        [InlineData("", 2u)]
+        [InlineData("split", 1u)]
+        [InlineData("split", 2u)]
+        public void PushChannelDeliversEveryEventHoweverTheReadsCutThem(string mode, uint pieces)
+        {
+            int received = 0;
+            ProxyAsyncService channel = OpenOwnMeter(mode, message => Interlocked.Increment(ref received));
+            try
+            {
+                new JobManager("meter2").setPieceCount(new setPieceCountINPara { pieceCount = pieces });
+                new JobManager("meter2").cmdAction(new cmdActionINPara { action = "print" });
+
+                Assert.True(SpinWait.SpinUntil(() => received == pieces, 5000));
+            }
+            finally
+            {
+                Connector.close("meter2");
+                channel.close();
+            }
+        }
+
+        [Fact]
+        public void PushChannelKeepsReadingAfterAHandlerFails()
+        {
+            int received = 0;
+            ProxyAsyncService channel = OpenOwnMeter(string.Empty, message =>
+            {
+                if (Interlocked.Increment(ref received) == 1)
+                {
+                    throw new InvalidOperationException("first event refused");
+                }
+            });
+            try
+            {
+                new JobManager("meter2").cmdAction(new cmdActionINPara { action = "print" });
+                Assert.True(SpinWait.SpinUntil(() => received == 1, 5000));
+                new JobManager("meter2").cmdAction(new cmdActionINPara { action = "print" });
+
+                Assert.True(SpinWait.SpinUntil(() => received == 2, 5000));
+            }
+            finally
+            {
+                Connector.close("meter2");
+                channel.close();
+            }
+        }
+
+        /// <summary>
+        /// Starts a meter of its own in the given stand-in mode, opens "meter2" on it and an event
+        /// channel to its push port that hands each event to handler.
+        /// </summary>
+        private static ProxyAsyncService OpenOwnMeter(string mode, ProxyAsyncService.dataReceivedDelegate handler)
+        {
+            int pushPort = StubHost.FreePort();
+            Connector.open("meter2", "127.0.0.1", StubHost.Start(Stubs.MsOneMeter.Program.Main, pushPort.ToString(), mode));
+            ProxyAsyncService channel = new ProxyAsyncService("127.0.0.1", pushPort, false);
+            channel.receivedDataEvent += handler;
+            channel.open();
+            return channel;
         }
 
         private static decimal Amount(string text)
