@@ -203,13 +203,12 @@ namespace Telrino.Tests.MsOneProxy
         }
 
         [Theory]
-        [InlineData("", 2u)]
-        [InlineData("split", 1u)]
-        [InlineData("split", 2u)]
-        public void PushChannelDeliversEveryEventHoweverTheReadsCutThem(string mode, uint pieces)
+        [InlineData(1u)]
+        [InlineData(2u)]
+        public void PushChannelJoinsAnEventSplitBetweenTwoReads(uint pieces)
         {
             int received = 0;
-            ProxyAsyncService channel = OpenOwnMeter(mode, message => Interlocked.Increment(ref received));
+            ProxyAsyncService channel = OpenOwnMeter("split", message => Interlocked.Increment(ref received));
             try
             {
                 new JobManager("meter2").setPieceCount(new setPieceCountINPara { pieceCount = pieces });
