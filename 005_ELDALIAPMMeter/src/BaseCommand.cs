@@ -146,13 +146,13 @@ namespace ELDALIA.PM.Meter
 		/// <summary>
 		/// The number is formatted with three decimals and packed as BCD from right to left, with
 		/// the format byte placed first. For example, 12.5 becomes "12.500", which is packed as
-		/// 0x53, 0x00, 0x12 with the format byte (5&lt;&lt;4)|3 = 0x53.
+		/// 0x53, 0x01, 0x25, 0x00 with the format byte (5&lt;&lt;4)|3 = 0x53.
 		/// </summary>
 		private byte[] EncodeDecimal(decimal number)
 		{
-			// The "." check assumes the current culture uses a period as its decimal separator;
-			// under any other culture, Convert.ToByte on the separator throws.
-			char[] digit = number.ToString("0.000").ToCharArray();
+			// Formatted with the invariant culture, so the separator is always the "." checked
+			// below, whatever the current culture.
+			char[] digit = number.ToString("0.000", System.Globalization.CultureInfo.InvariantCulture).ToCharArray();
 			byte decimalPlaces = 0xF;
 			byte digitCount = 0;
 			System.Collections.Generic.List<byte> result = new System.Collections.Generic.List<byte>();

@@ -150,32 +150,32 @@ namespace ELDALIA.PM.Meter
 		public bool DisableMeter()
 		{
 			EnableDesired = false;
+			// The command is sent once, and the log line shows its result.
+			bool success = base.DisableMeter();
 			try
 			{
-				// Writing this log line calls base.DisableMeter once, and the return statement
-				// calls it again, so each COM call sends the command to the meter twice.
-				MyLogger.Log("ComMeter.DisableMeter "+Convert.ToString(base.DisableMeter()));
+				MyLogger.Log("ComMeter.DisableMeter "+Convert.ToString(success));
 			}
 			catch(Exception ex)
 			{
 				MyLogger.Log("ComMeter.DisableMeter Exception"+ex.Message);
 			}
-			return base.DisableMeter();
+			return success;
 		}
 		public bool EnableMeter()
 		{
 			EnableDesired = true;
+			// The command is sent once, and the log line shows its result.
+			bool success = base.EnableMeter();
 			try
 			{
-				// Writing this log line calls base.EnableMeter once, and the return statement
-				// calls it again, so each COM call sends the command to the meter twice.
-				MyLogger.Log("ComMeter.EnableMeter "+Convert.ToString(base.EnableMeter()));
+				MyLogger.Log("ComMeter.EnableMeter "+Convert.ToString(success));
 			}
 			catch(Exception ex)
 			{
 				MyLogger.Log("ComMeter.EnableMeter Exception"+ex.Message);
 			}
-			return base.EnableMeter();
+			return success;
 		}
 		/// <summary>
 		/// The keyboard cannot be controlled through this interface, so this method always returns
@@ -220,17 +220,17 @@ namespace ELDALIA.PM.Meter
 		}
 		public bool OpenBatchWithoutPostage()
 		{
+			// The batch is opened once, and the log line shows the result.
+			bool success = base.OpenBatch();
 			try
 			{
-				// Writing this log line calls base.OpenBatch, and the return statement calls it
-				// again.
-				MyLogger.Log("ComMeter.OpenBatchWithoutPostage "+Convert.ToString(base.OpenBatch()));
+				MyLogger.Log("ComMeter.OpenBatchWithoutPostage "+Convert.ToString(success));
 			}
 			catch(Exception ex)
 			{
 				MyLogger.Log("ComMeter.OpenBatchWithoutPostage Exception "+ex.Message);
 			}			
-			return base.OpenBatch();
+			return success;
 		}
 		/// <summary>
 		/// The base method reports a long count and a decimal postage, which are narrowed here to

@@ -11,7 +11,7 @@ namespace ELDALIA.PM.Meter
 	/// defines the COM/.NET interface for the COM manager, which prevents changes 
 	/// to the COM/.NET interfaces between versions.
 	/// </summary>
-	[ComVisible(false)]
+	[ComVisible(true)]
 	public interface IMeter : IDisposable
 	{
 		#region Methods

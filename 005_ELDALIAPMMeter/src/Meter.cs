@@ -765,7 +765,7 @@ namespace ELDALIA.PM.Meter
                 // NO EXCEPTIONS CAN BE THROWN OUT OF HERE and OnMessageEvent because I am invoking them on a separate thread.
 
                 if (status.EnergyStarStatus == true)
-                    ExceptionHandler.Throw(new EnergyStarStatusException());
+                    transceiver.exception = new EnergyStarStatusException();
 
                 if (status.FatalError == true)
                     transceiver.exception = new FatalErrorException();
@@ -783,10 +783,10 @@ namespace ELDALIA.PM.Meter
                     transceiver.exception = new InsufficientFundsException();
 
                 if (status.CheckDate == true)
-                    ExceptionHandler.Throw(new CheckDateException());
+                    transceiver.exception = new CheckDateException();
 
                 if (status.DateDucked == true)
-                    ExceptionHandler.Throw(new DateDuckedException());
+                    transceiver.exception = new DateDuckedException();
 
                 // This is set here because some meters because to lock up when the enable meter command
                 // is sent after a trip is complete therefore we need to know when the trip is complete.
@@ -1581,9 +1581,9 @@ namespace ELDALIA.PM.Meter
                 success = true;
                 Thread.Sleep(2000);
             }
-            catch
+            catch (Exception ex)
             {
-                // Do nothing
+                ExceptionHandler.Throw(ex);
             }
             finally
             {
@@ -1935,12 +1935,12 @@ namespace ELDALIA.PM.Meter
         {
             tracer.WriteLine(string.Format("  Meter state = {0}.{1}", OutputMeterState(meterState), Environment.NewLine));
             // States are flags, so a combined requirement such as Normal | Batch passes when any
-            // one of those bits is set.
-            if ((meterState & requiredState) == 0)
+            // one of those bits is set, unless a Discrepant bit is set that it does not allow.
+            if ((meterState & requiredState) == 0 || (meterState & ~requiredState & MeterState.Discrepant) > 0)
             {
-                // Only a state of exactly Discrepant gets the discrepancy exception carrying the
+                // A state with the Discrepant bit gets the discrepancy exception carrying the
                 // last recorded amount; any other mismatch gets a generic state error.
-                if (meterState == MeterState.Discrepant)
+                if ((meterState & MeterState.Discrepant) > 0)
                 {
                     try { MyLogger.Log("Meter.StateMustBe StateMustBe this.meterState=MeterState.Discrepant Throw DiscrepancyException "); }
                     catch (Exception exc) { MyLogger.Log("Meter.StateMustBe Exception " + exc.Message); }

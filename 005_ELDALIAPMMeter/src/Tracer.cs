@@ -108,9 +108,8 @@ namespace ELDALIA.PM.Meter
 		{
 			string tabs = new string('=', 10);
 			// The banner is 80 characters wide: 10 '=' plus two spaces plus the text plus the
-			// trail. A description longer than 68 characters makes the count negative, and the
-			// string constructor throws ArgumentOutOfRangeException.
-			string trail = new string('=', (80 - (description.Length + 2 + tabs.Length)));
+			// trail. A description longer than 68 characters gets no trail and runs past 80.
+			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + tabs.Length)));
 			string timePrefix = Convert.ToString(DateTime.Now);
 			// The second line pads the current time the same way, so both lines line up at 80
 			// columns.
@@ -124,8 +123,8 @@ namespace ELDALIA.PM.Meter
 		{
 			string tabs = new string('=', 10);
 			// Same 80-column rule as the header. Because the footer text includes the duration,
-			// the description can be about 45 characters shorter before it overflows.
-			string trail = new string('=', (80 - (description.Length + 2 + tabs.Length)));
+			// the description can be about 45 characters shorter before it runs past 80.
+			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + tabs.Length)));
 			return string.Format("{0} {1} {2}", tabs, description, trail);
 		}
 

@@ -242,11 +242,16 @@ namespace ELDALIA.PM.Meter
                     switch (localBuffer[i])
                     {
                         case (byte)ControlSignal.ACK:
+                        case (byte)ControlSignal.NAK:
+                            // The meter's answer to a sent message, never frame data: a rejected
+                            // message goes unanswered and the command sends it again.
                             break;
                         case (byte)ControlSignal.STX:
-                            // STX discards any partial frame but does not reset V0/V1, so sums
-                            // left over from an aborted frame carry into the next check.
+                            // STX discards any partial frame and its sums, so bytes that came
+                            // before it do not carry into the next check.
                             buffer.Clear();
+                            V0 = 0;
+                            V1 = 0;
                             messageStarted = true;
                             lastByteStuffed = false;
                             break;
@@ -259,7 +264,6 @@ namespace ELDALIA.PM.Meter
                             messageComplete = true;
                             messageStarted = false;
                             break;
-                        case (byte)ControlSignal.NAK:
                         case (byte)ControlSignal.SYN:
                             if (lastByteStuffed)
                             {
@@ -307,8 +311,7 @@ namespace ELDALIA.PM.Meter
                     }
                     else
                         SendBytes(new byte[] { Convert.ToByte(ControlSignal.NAK) }, 555);
-                    // The sums are reset only after an ETX, so bytes that arrive before any STX
-                    // still feed into them.
+                    // The sums are reset after an ETX as well as at the next STX.
                     V0 = 0;
                     V1 = 0;
                 }
@@ -481,9 +484,18 @@ namespace ELDALIA.PM.Meter
             }
             displayText.Append("</Receive>");
             tracer.WriteLine(displayText.ToString());
-            ResponseMessage response = messageFactory.CreateResponse(buffer);
-            if (response != null)
-                meter.SetValue(response);
+            try
+            {
+                ResponseMessage response = messageFactory.CreateResponse(buffer);
+                if (response != null)
+                    meter.SetValue(response);
+            }
+            catch (Exception ex)
+            {
+                // As on the serial path: the read thread must not end, so callers inspect this
+                // field instead.
+                exception = ex;
+            }
         }
     }
 }

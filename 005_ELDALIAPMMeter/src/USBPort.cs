@@ -20,7 +20,6 @@ namespace ELDALIA.PM.Meter
         private SafeFileHandle deviceHandle;
         private int bytesToRead = 0;
 
-        NativeOverlapped overlappedWrite;
         ManualResetEvent waitingToRead;
         ManualResetEvent waitingToWrite;
         ManualResetEvent waitingToCancelRead;
@@ -174,8 +173,12 @@ namespace ELDALIA.PM.Meter
             System.Diagnostics.Trace.Write("     +Permission To Write Granted");
 
             uint nBytesWritten = 0;
-            this.overlappedWrite = new NativeOverlapped();
-            // Each call creates a new event that is never disposed.
+            string writeError = null;
+            // A local on this thread's stack and a pinned buffer, so the garbage collector cannot
+            // move either while the write is pending.
+            NativeOverlapped overlappedWrite = new NativeOverlapped();
+            GCHandle pinnedBuffer = GCHandle.Alloc(byteBuffer, GCHandleType.Pinned);
+            // Each call creates a new event, closed once the write has ended.
             WaitHandle[] waitHandles = new WaitHandle[1] { new ManualResetEvent(false) };
             overlappedWrite.EventHandle = waitHandles[0].SafeWaitHandle.DangerousGetHandle();
 
@@ -188,12 +191,13 @@ namespace ELDALIA.PM.Meter
                 int errCode = Marshal.GetLastWin32Error();
                 if (errCode != Convert.ToInt32(ErrorCode.ERROR_IO_PENDING))
                 {
+                    pinnedBuffer.Free();
                     throw new Exception("Write error");
                 }
             }
             int writeTimeoutMilli = 100;
             // Only 100 ms is allowed for a write; on timeout the I/O is cancelled and the device
-            // reset, and the caller is not told.
+            // reset, and the caller is told once the read thread has the handle back.
             if (WaitHandle.WaitAny(waitHandles, writeTimeoutMilli, true) == WaitHandle.WaitTimeout)
             {
                 // Timeout
@@ -202,7 +206,11 @@ namespace ELDALIA.PM.Meter
                 {
                     System.Diagnostics.Trace.WriteLine("CancelIO() failed");
                 }
+                // The cancelled write is waited out before its buffer and overlapped are released.
+                IntPtr nBytesCancelled;
+                UnsafeNativeMethods.GetOverlappedResult(deviceHandle, ref overlappedWrite, out nBytesCancelled, true);
                 Reset();
+                writeError = "Write timed out";
             }
             else
             {
@@ -222,18 +230,25 @@ namespace ELDALIA.PM.Meter
                     {
                         System.Diagnostics.Trace.WriteLine(deviceHandle.IsInvalid.ToString());
                     }
+                    writeError = "Write error " + errCode.ToString();
                 }
             }
+            pinnedBuffer.Free();
+            waitHandles[0].Close();
             this.weAreWaitingToWrite = false;
             waitingToCancelRead.Reset();
             // Give the handle back to the read thread.
             waitingToRead.Set();
+            if (writeError != null)
+            {
+                throw new Exception(writeError);
+            }
         }
 
         public void StartReading()
         {
-            // The loop ends only when the handle is closed, which happens on driver error 5;
-            // otherwise Dispose aborts the thread.
+            // The loop ends only when the handle is closed, which happens on driver error 5 or a
+            // failed read; otherwise Dispose aborts the thread.
             while (!deviceHandle.IsClosed)
             {
                 // Small delay
@@ -247,6 +262,8 @@ namespace ELDALIA.PM.Meter
                 uint inputReportLength = Convert.ToUInt32(localBuffer.Length);
                 int nBytesRead = 0;
                 NativeOverlapped overlappedRead = new NativeOverlapped();
+                // Pinned until the read has ended, so the driver never writes into moved memory.
+                GCHandle pinnedBuffer = GCHandle.Alloc(localBuffer, GCHandleType.Pinned);
                 WaitHandle[] waitHandles = new WaitHandle[2] { new ManualResetEvent(false), waitingToCancelRead };
                 overlappedRead.EventHandle = waitHandles[0].SafeWaitHandle.DangerousGetHandle();
 
@@ -258,17 +275,24 @@ namespace ELDALIA.PM.Meter
                     ref overlappedRead))
                 {
                     int errCode = Marshal.GetLastWin32Error();
-                    // 997 is ERROR_IO_PENDING, the normal result for an overlapped read.
+                    // 997 is ERROR_IO_PENDING, the normal result for an overlapped read. Any other
+                    // error, such as an unplugged device, closes the handle like an unloaded
+                    // driver, which ends this loop.
                     if (errCode != 997)
                     {
-                        throw new Exception("Read error");
+                        System.Diagnostics.Trace.WriteLine("ReadFile() returned " + errCode.ToString());
+                        deviceHandle.Close();
+                        pinnedBuffer.Free();
+                        break;
                     }
                 }
                 // Time out after this many milliseconds
                 // to allow other stuff to execute
                 int readTimeoutMilli = 15000;
                 System.Diagnostics.Trace.Write("     +Waiting For Data");
-                // Index 1 is waitingToCancelRead, so a writer can break into this wait.
+                // Index 1 is waitingToCancelRead, so a writer can break into this wait. A cancelled
+                // read is waited out before its buffer is released.
+                IntPtr nBytesCancelled;
                 int waitResult = WaitHandle.WaitAny(waitHandles, readTimeoutMilli, true);
                 if (waitResult == WaitHandle.WaitTimeout)
                 {
@@ -277,6 +301,7 @@ namespace ELDALIA.PM.Meter
                     {
                         System.Diagnostics.Trace.WriteLine("CancelIO() failed");
                     }
+                    UnsafeNativeMethods.GetOverlappedResult(deviceHandle, ref overlappedRead, out nBytesCancelled, true);
                 }
                 else if (waitResult == 1)
                 {
@@ -286,6 +311,7 @@ namespace ELDALIA.PM.Meter
                     {
                         System.Diagnostics.Trace.WriteLine("CancelIO() failed");
                     }
+                    UnsafeNativeMethods.GetOverlappedResult(deviceHandle, ref overlappedRead, out nBytesCancelled, true);
                 }
                 else
                 {
@@ -331,6 +357,8 @@ namespace ELDALIA.PM.Meter
                             d.Invoke(abuffer.ToArray());
                     }
                 }
+                pinnedBuffer.Free();
+                waitHandles[0].Close();
                 // The handover happens only here, after the current read attempt has ended, so a
                 // writer waits for up to one read cycle.
                 if (weAreWaitingToWrite)

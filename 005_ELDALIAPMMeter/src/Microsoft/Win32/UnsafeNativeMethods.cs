@@ -117,7 +117,7 @@ namespace Microsoft.Win32
                                                                 [Out] byte[] lpBuffer, 
                                                                 UInt32 nNumberOfBytesToRead, 
                                                                 [In] ref NativeOverlapped lpOverlapped,
-                                                                ref callback lpCompletionRoutine);
+                                                                callback lpCompletionRoutine);
 
         /// <summary>
         /// Returns the completion-routine code instead of zero when an alertable wait is cut short
