@@ -165,5 +165,16 @@ namespace Telrino.Tests.ActiveReports
             }
             Assert.Null(factory.GetRenderer<IImageRenderer>(new UnknownItem()));
         }
+
+        [Fact]
+        public void ImageRenderer_RendersAnAreaAtTheRequestedDpi()
+        {
+            var textBox = new TextBox { BackColor = Color.Red };
+
+            var image = new BitmapRenderersFactory().GetRenderer<IImageRenderer>(textBox).Render(new LayoutArea(textBox, new RectangleF(0, 0, 1440, 720)), "image/png", new SizeF(192, 144));
+
+            using (var bitmap = new Bitmap(image.Stream))
+                Assert.Equal(new Size(192, 72), bitmap.Size);
+        }
     }
 }

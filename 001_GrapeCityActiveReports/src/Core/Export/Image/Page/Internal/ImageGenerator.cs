@@ -109,7 +109,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 
 		void IGenerator.Init(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report)
 		{
-			// Init replaces the manager made in the constructor without disposing it.
+			// Init disposes the manager made in the constructor and replaces it.
+			_imageManager?.Dispose();
 			_imageManager = new ConvertingImageManager(_loadImage, _converterService);
 			_metricsProvider = new TextMetricsProvider(_fonts, true);
 		}

@@ -66,6 +66,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 			if (imageFormat == default(ImageFormats))
 				mimeType = "image/png";
 			converter.outputFormat = imageFormat;
+			converter.dpiX = (short)dpi.Width;
+			converter.dpiY = (short)dpi.Height;
 			using (converter)
 				new ItemRenderer(area, converter).Render(TargetDeviceKind.Image, visibilityRequired, enableRotation, ignoreInvalidValues);
 			// The stream is rewound so the consumer reads from the first byte.
