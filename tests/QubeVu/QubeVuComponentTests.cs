@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
 using QubeVuWebService;
 using Telrino.Client.QubeVu;
@@ -61,6 +62,34 @@ namespace Telrino.Tests.QubeVu
 
             Assert.Equal(new[] { expectedLength, expectedDimUnit, expectedWeight, major, minor, weightUoM },
                 new[] { measurement.Length, measurement.DimensionUoM, measurement.Weight, measurement.WeightMajor, measurement.WeightMinor, measurement.WeightUoM });
+        }
+
+        [Theory]
+        [InlineData("weight=5", "0.05", "0", "0.05")]
+        [InlineData("weight=0", "0", "0", "0")]
+        public void WeightWithFewerDigitsThanItsDecimalPlacesIsRead(string weight, string expectedWeight, string major, string minor)
+        {
+            QubeVuMeasurement measurement = QubeVuComponent.GetWeightAndDimensions(Station("status=REMOVE", weight, "scaleFactor=-2"));
+
+            Assert.Equal(new[] { expectedWeight, major, minor }, new[] { measurement.Weight, measurement.WeightMajor, measurement.WeightMinor });
+        }
+
+        [Fact]
+        public void ScaledWeightIsReadOnACommaDecimalCulture()
+        {
+            string address = Station("status=REMOVE", "weight=1234", "scaleFactor=-2");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                QubeVuMeasurement measurement = QubeVuComponent.GetWeightAndDimensions(address);
+
+                Assert.Equal(new[] { "12,34", "12" }, new[] { measurement.Weight, measurement.WeightMajor });
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

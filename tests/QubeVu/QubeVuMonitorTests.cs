@@ -85,6 +85,26 @@ namespace Telrino.Tests.QubeVu
         }
 
         [Fact]
+        public void QuickStopAndStartKeepsOneMonitorLoop()
+        {
+            Monitor("127.0.0.1:" + StubHost.FreePort(), true, connector =>
+            {
+                Assert.Equal("ERROR", Next().Status);
+                HubCappServerTests.Deliver(connector, "StatusMonitorStop");
+                HubCappServerTests.Deliver(connector, "StatusMonitorStart");
+                Thread.Sleep(500);
+                MonitorStatus status;
+                while (seen.TryTake(out status))
+                {
+                }
+
+                // One loop fails a poll about every 200 ms.
+                Thread.Sleep(1000);
+                Assert.InRange(seen.Count, 1, 7);
+            });
+        }
+
+        [Fact]
         public void DisabledStationIsReportedOnceAsNotConfigured()
         {
             Monitor("127.0.0.1:" + StubHost.FreePort(), false, connector =>

@@ -2,6 +2,7 @@ using System;
 using System.Threading.Tasks;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.Net;
 using System.IO;
 using QubeVuWebService;
@@ -29,6 +30,7 @@ namespace Telrino.Client.QubeVu
         private static readonly QubeVuService QubeVuService = new QubeVuService();
         private static object SyncLock = new object();
         private static bool Polling = false;
+        private static int PollCount = 0;
         private static string CaptureID = string.Empty;
         private static string Status = string.Empty;
         
@@ -41,19 +43,21 @@ namespace Telrino.Client.QubeVu
         }
 
         /// <summary>
-        /// Starts at most one background monitor loop. A repeat call clears the last seen status,
-        /// so the next poll counts as a change and listeners get the current status again.
+        /// Starts at most one background monitor loop; a loop left from before the last EndPoll
+        /// ends at its next test. A repeat call clears the last seen status, so the next poll
+        /// counts as a change and listeners get the current status again.
         /// </summary>
         public static void StartPoll()
         {
-            if (!Polling)
+            lock (SyncLock)
             {
-                Polling = true;
-                Task.Factory.StartNew(() => MonitorQubeVu());
-            }
-            else
-            {
-                lock (SyncLock)
+                if (!Polling)
+                {
+                    Polling = true;
+                    var poll = ++PollCount;
+                    Task.Factory.StartNew(() => MonitorQubeVu(poll));
+                }
+                else
                 {
                     Status = string.Empty;
                 }
@@ -69,9 +73,9 @@ namespace Telrino.Client.QubeVu
         /// Polls about every 200 ms and raises StatusChanged only when the status text differs from
         /// the last one.
         /// </summary>
-        private static void MonitorQubeVu()
+        private static void MonitorQubeVu(int poll)
         {
-            while (Polling)
+            while (Polling && poll == PollCount)
             {
                 try
                 {
@@ -126,7 +130,10 @@ namespace Telrino.Client.QubeVu
                 System.Threading.Thread.Sleep(200);
             }
 
-            Status = string.Empty;
+            if (poll == PollCount)
+            {
+                Status = string.Empty;
+            }
         }
 
         /// <summary>
@@ -136,7 +143,7 @@ namespace Telrino.Client.QubeVu
         public static string GetImage(string ipAddress)
         {
             var qvStatus = GetStatus(ipAddress);
-            if (qvStatus.Status == "REMOVE" && qvStatus.CapturedData.HighResImages != null && qvStatus.CapturedData.HighResImages.Length > 0)
+            if (qvStatus != null && qvStatus.Status == "REMOVE" && qvStatus.CapturedData.HighResImages != null && qvStatus.CapturedData.HighResImages.Length > 0)
             {
                 // The station returns the image path relative to its own host.
                 var Uri = new Uri($"http://{(!String.IsNullOrEmpty(ipAddress) ? ipAddress : Config.DeviceAddress)}" + qvStatus.CapturedData.HighResImages[0].Url);
@@ -148,7 +155,7 @@ namespace Telrino.Client.QubeVu
                 using (var webResponse = (HttpWebResponse)webRequest.GetResponse())
                 using (var responseStream = webResponse.GetResponseStream())
                 {
-                    Image image = Image.FromStream(responseStream);
+                    using (Image image = Image.FromStream(responseStream))
                     using (MemoryStream m = new MemoryStream())
                     {
                         image.Save(m, System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -165,7 +172,7 @@ namespace Telrino.Client.QubeVu
             var qvStatus = GetStatus(ipAddress);
 
             // Returns null outside IMAGING and REMOVE.
-            if (qvStatus.Status == "IMAGING" || qvStatus.Status == "REMOVE")
+            if (qvStatus != null && (qvStatus.Status == "IMAGING" || qvStatus.Status == "REMOVE"))
             {
                 var results = new QubeVuMeasurement();
                 // Dimensions are always returned in cm when the unit is known, e.g. 250 mm becomes
@@ -224,12 +231,13 @@ namespace Telrino.Client.QubeVu
                     }
                     else
                     {
-                        weightStr = scaleData.Weight.ToString();
+                        weightStr = scaleData.Weight.ToString(CultureInfo.InvariantCulture).PadLeft(1 - scaleData.ScaleFactor, '0');
                         // A non-zero ScaleFactor is a negative count of decimal places, e.g.
-                        // weight 1234 with factor -2 splits into "12" and "34", giving 12.34.
+                        // weight 1234 with factor -2 splits into "12" and "34", giving 12.34, and
+                        // weight 5, padded to "005", gives 0.05.
                         var major = weightStr.Substring(0, weightStr.Length + scaleData.ScaleFactor);
                         var minor = weightStr.Substring(weightStr.Length + scaleData.ScaleFactor);
-                        weight = float.Parse($"{major}.{minor}");
+                        weight = float.Parse($"{major}.{minor}", CultureInfo.InvariantCulture);
                     }
 
                     // For oz and g, major is the whole lb or kg and minor is the remaining oz or
