@@ -206,6 +206,9 @@ namespace Telrino.Client.WebCam
             
             if (Device != null)
             {
+                // A timer armed by frames after the last capture must not skip this one's settle delay.
+                Delay.Enabled = false;
+                CanCapture = false;
                 Start();
                 // Waits up to 5 seconds, including the 500 ms settle delay. On timeout an empty
                 // string is returned, not an exception.
