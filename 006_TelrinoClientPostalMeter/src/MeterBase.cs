@@ -55,18 +55,23 @@ namespace Telrino.Client.PostalMeter
                 {
                     lock( syncRoot )
                     {
-                        switch( meterType )
+                        // Checked again under the lock, so a caller that waited here returns the
+                        // driver already built.
+                        if( _instance == null )
                         {
-                            case Telrino.Client.PostalMeter.Configuration.MeterType.InternalTest:
-                                _instance = new MeterDemo( logging );
-                                break;
-                            case Telrino.Client.PostalMeter.Configuration.MeterType.DMSeries:
-                                _instance = new MeterDM( comPort, logging );
-                                break;
-                            case Configuration.MeterType.ConnectPlus:
-                                _instance = new MeterConnectPlus( comPort, logging );
-                                break;
+                            switch( meterType )
+                            {
+                                case Telrino.Client.PostalMeter.Configuration.MeterType.InternalTest:
+                                    _instance = new MeterDemo( logging );
+                                    break;
+                                case Telrino.Client.PostalMeter.Configuration.MeterType.DMSeries:
+                                    _instance = new MeterDM( comPort, logging );
+                                    break;
+                                case Configuration.MeterType.ConnectPlus:
+                                    _instance = new MeterConnectPlus( comPort, logging );
+                                    break;
 
+                            }
                         }
                     }
                 }

@@ -148,9 +148,9 @@ namespace Telrino.Client.PostalMeter
                         break;
                 }
             }
-            catch (CommandFailedException)
+            catch (CommandFailedException ex)
             {
-                //Can be thrown if this device does not support AvailableMeters
+                ProcessException(ex);
             }
             catch (Exception ex)
             {

@@ -41,19 +41,20 @@ namespace Telrino.Client.PostalMeter
                         // instance.
                         MeterBase.UnloadMeter();
                         Meter = MeterBase.GetInstance( MeterType.ConnectPlus, connectionString, settings.CurrentLogStatus );
+                        MeterType = MeterType.ConnectPlus;
                         break;
                     case MeterType.DMSeries:
                         Meter = MeterBase.GetInstance( MeterType.DMSeries, settings.CurrentComPort, settings.CurrentLogStatus );
-                        // MeterType becomes DMSeries only here. DisconnectMeter uses it to decide
-                        // between unlocking and locking.
+                        // DisconnectMeter uses MeterType to decide between unlocking and locking.
                         MeterType = MeterType.DMSeries;
                         break;
                     case MeterType.InternalTest:
                         Meter = MeterBase.GetInstance( MeterType.InternalTest, settings.CurrentComPort, settings.CurrentLogStatus );
+                        MeterType = MeterType.InternalTest;
                         break;
                     default:
                         Error( "Meter setup is required" );
-                        break;
+                        return;
                 }
                 if( Meter.InitializeMeter() )
                 {
@@ -112,7 +113,7 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
@@ -126,7 +127,7 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
@@ -140,7 +141,7 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
@@ -154,7 +155,7 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
@@ -189,7 +190,7 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
@@ -203,8 +204,12 @@ namespace Telrino.Client.PostalMeter
                 {
                     MeterConnect();
                 }
-                // Polling stops before closing, so no tick reads a closing batch.
-                BatchTimer.Enabled = false;
+                // Polling stops before closing, so no tick reads a closing batch; the lock waits
+                // for a poll already running.
+                lock( BatchTimer )
+                {
+                    BatchTimer.Enabled = false;
+                }
                 if( Meter.CloseBatch() )
                 {
                     BatchStatus status = new BatchStatus( Meter.GetBatchCount( ), Meter.GetBatchPostage( ) );
@@ -214,14 +219,15 @@ namespace Telrino.Client.PostalMeter
             }
             catch( Exception ex )
             {
-                Meter.WriteToLog( ex.ToString() );
+                Meter?.WriteToLog( ex.ToString() );
                 Error( ex.Message );
             }
         }
 
         /// <summary>
         /// DMSeries meters are left unlocked on disconnect, and all other types are locked. The
-        /// shared instance is cleared even when no meter is held.
+        /// shared instance is cleared even when no meter is held, and the next batch connects
+        /// again.
         /// </summary>
         internal void DisconnectMeter( bool isBatch = true )
         {
@@ -229,7 +235,10 @@ namespace Telrino.Client.PostalMeter
             {
                 if( isBatch )
                 {
-                    BatchTimer.Enabled = false;
+                    lock( BatchTimer )
+                    {
+                        BatchTimer.Enabled = false;
+                    }
                     Meter.CloseBatch( );
                 }
 
@@ -244,6 +253,7 @@ namespace Telrino.Client.PostalMeter
                 Meter.CloseMeter();
             }
             MeterBase.UnloadMeter( );
+            Meter = null;
         }
 
         /// <summary>
@@ -273,9 +283,17 @@ namespace Telrino.Client.PostalMeter
 
         private void BatchTimerElapsed( object sender, HTimer.ElapsedEventArgs e )
         {
-            // Disabled first so no new tick fires while this poll runs.
-            BatchTimer.Enabled = false;
-            MonitorBatch( );
+            // One poll at a time; a tick that finds polling stopped does nothing. Disabled first so
+            // no new tick fires while this poll runs.
+            lock( BatchTimer )
+            {
+                if( !BatchTimer.Enabled )
+                {
+                    return;
+                }
+                BatchTimer.Enabled = false;
+                MonitorBatch( );
+            }
         }
 
         /// <summary>

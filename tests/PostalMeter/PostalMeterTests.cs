@@ -164,6 +164,39 @@ namespace Telrino.Tests.PostalMeter
             Assert.Contains("Calling CloseBatch", Log());
         }
 
+        [Fact]
+        public void BatchAfterADisconnectConnectsAgain()
+        {
+            PostalMeterConnector connector = Connect(MeterType.InternalTest);
+            HubCappServerTests.Deliver(connector, "MeterDisconnect", false);
+
+            HubCappServerTests.Deliver(connector, "OpenBatch", 0.563);
+
+            Assert.True(MeterBase.IsConnected);
+            Assert.Equal(2, Count("Calling Initialize"));
+            HubCappServerTests.Deliver(connector, "MeterDisconnect", true);
+        }
+
+        [Fact]
+        public void CallersAtOnceShareOneDriver()
+        {
+            for (int round = 0; round < 20; round++)
+            {
+                MeterBase.UnloadMeter();
+                Barrier start = new Barrier(4);
+                MeterBase[] drivers = new MeterBase[4];
+                Thread[] threads = Enumerable.Range(0, 4).Select(i => new Thread(() =>
+                {
+                    start.SignalAndWait();
+                    drivers[i] = MeterBase.GetInstance(MeterType.ConnectPlus, "A100", false);
+                })).ToArray();
+                Array.ForEach(threads, t => t.Start());
+                Array.ForEach(threads, t => t.Join());
+
+                Assert.All(drivers, driver => Assert.Same(drivers[0], driver));
+            }
+        }
+
         #endregion
 
         #region Networked meter
