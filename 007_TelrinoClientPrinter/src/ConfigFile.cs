@@ -260,32 +260,6 @@ namespace Telrino.Client.Printer
 
         public void SaveConfiguration()
         {
-            // Remove existing configuration
-            if (File.Exists(_userPrinterXmlPath))
-            {
-                File.Delete(_userPrinterXmlPath);
-            }
-            if (File.Exists(_userDocumentXmlPath))
-            {
-                File.Delete(_userDocumentXmlPath);
-            }
-            if (File.Exists(_userLabelXmlPath))
-            {
-                File.Delete(_userLabelXmlPath);
-            }
-            if (File.Exists(_commonPrinterXmlPath))
-            {
-                File.Delete(_commonPrinterXmlPath);
-            }
-            if (File.Exists(_commonDocumentXmlPath))
-            {
-                File.Delete(_commonDocumentXmlPath);
-            }
-            if (File.Exists(_commonLabelXmlPath))
-            {
-                File.Delete(_commonLabelXmlPath);
-            }
-
             // Save Settings
             if (PrinterConfiguration.UserConfig)
             {
@@ -299,6 +273,20 @@ namespace Telrino.Client.Printer
                 PrinterConfiguration.Save(_userPrinterXmlPath);
                 DocumentsConfiguration.Save(_userDocumentXmlPath);
                 LabelConfiguration.Save(_userLabelXmlPath);
+                // The other scope's files are removed only once these are written, so a failed
+                // save keeps the stored settings.
+                if (File.Exists(_commonPrinterXmlPath))
+                {
+                    File.Delete(_commonPrinterXmlPath);
+                }
+                if (File.Exists(_commonDocumentXmlPath))
+                {
+                    File.Delete(_commonDocumentXmlPath);
+                }
+                if (File.Exists(_commonLabelXmlPath))
+                {
+                    File.Delete(_commonLabelXmlPath);
+                }
             }
             else
             {
@@ -310,6 +298,20 @@ namespace Telrino.Client.Printer
                 PrinterConfiguration.Save(_commonPrinterXmlPath);
                 DocumentsConfiguration.Save(_commonDocumentXmlPath);
                 LabelConfiguration.Save(_commonLabelXmlPath);
+                // The other scope's files are removed only once these are written, so a failed
+                // save keeps the stored settings.
+                if (File.Exists(_userPrinterXmlPath))
+                {
+                    File.Delete(_userPrinterXmlPath);
+                }
+                if (File.Exists(_userDocumentXmlPath))
+                {
+                    File.Delete(_userDocumentXmlPath);
+                }
+                if (File.Exists(_userLabelXmlPath))
+                {
+                    File.Delete(_userLabelXmlPath);
+                }
             }
         }
 

@@ -33,8 +33,8 @@ namespace Telrino.Client.Printer
         ManualResetEvent _waitOnPrint = null;
         ConfigFile _config;
         /// <summary>
-        /// Shared by the print methods and page handlers of the current job; only document jobs
-        /// hold the lock while they use it.
+        /// Shared by the document print methods and page handlers of the current job, which hold
+        /// the lock while they use it; label jobs keep their settings to themselves.
         /// </summary>
         PrintSettings _printSettings;
 
@@ -129,8 +129,8 @@ namespace Telrino.Client.Printer
         /// </summary>
         internal void PrintFormLabel(int typeID, OutputFormat format, string content, string userName)
         {
-            _printSettings = _config.GetDocumentPrintSettings(typeID, format, userName);
-            if (string.IsNullOrEmpty(_printSettings.PrinterName))
+            PrintSettings printSettings = _config.GetDocumentPrintSettings(typeID, format, userName);
+            if (string.IsNullOrEmpty(printSettings.PrinterName))
             {
                 throw new PrinterException("Your form label cannot be printed as you have not setup a client form printer or you have updated the client printer components and need to verify the configuration. Select the Printers tab from Peripheral Agent Configuration.");
             }
@@ -138,14 +138,14 @@ namespace Telrino.Client.Printer
             // Throws FormatException when content is not valid Base64; the exception reaches the
             // caller as an error reply.
             byte[] label = Convert.FromBase64String(content);
-            ThermalPrinter.Print(_printSettings.PrinterName, label, _printSettings.Copies);
+            ThermalPrinter.Print(printSettings.PrinterName, label, printSettings.Copies);
         }
 
         internal void PrintThermalLabel(int typeID, OutputFormat format, string content, string userName)
         {
-            _printSettings = _config.GetLabelPrintSettings(typeID, userName);
+            PrintSettings printSettings = _config.GetLabelPrintSettings(typeID, userName);
 
-            string labelPrinter = _printSettings.PrinterName;
+            string labelPrinter = printSettings.PrinterName;
             string thermalPrinter = _config.GetCurrentPrinter(userName);
             if (string.IsNullOrEmpty(labelPrinter))
             {
@@ -154,11 +154,11 @@ namespace Telrino.Client.Printer
             // When the label type has its own format, only that format is checked. With no format
             // set, the job is allowed only on the user's current thermal printer, and only in that
             // printer's format.
-            if (_printSettings.PrinterFormat != (int)OutputFormat.None)
+            if (printSettings.PrinterFormat != (int)OutputFormat.None)
             {
-                if (_printSettings.PrinterFormat != (int)format)
+                if (printSettings.PrinterFormat != (int)format)
                 {
-                    throw new PrinterException($"Your thermal label cannot be printed as it is in {GetLabelFormat(format)} format and your thermal printer ({labelPrinter}) is set to {GetLabelFormat(_printSettings.PrinterFormat)}.");
+                    throw new PrinterException($"Your thermal label cannot be printed as it is in {GetLabelFormat(format)} format and your thermal printer ({labelPrinter}) is set to {GetLabelFormat(printSettings.PrinterFormat)}.");
                 }
             }
             else
@@ -174,7 +174,7 @@ namespace Telrino.Client.Printer
             }
 
             byte[] label = Convert.FromBase64String(content);
-            ThermalPrinter.Print(labelPrinter, label, _printSettings.Copies);
+            ThermalPrinter.Print(labelPrinter, label, printSettings.Copies);
         }
 
         internal void PrintDocument(int typeID, OutputFormat format, string content, int stock, string userName)
@@ -185,7 +185,8 @@ namespace Telrino.Client.Printer
             {
                 _printSettings = _config.GetDocumentPrintSettings(typeID, format, userName);
                 // A new event for each job, so a signal from an earlier print cannot release this
-                // wait.
+                // wait; the earlier job's event is released here.
+                _waitOnPrint?.Dispose();
                 _waitOnPrint = new ManualResetEvent(false);
                 if (string.IsNullOrEmpty(_printSettings.PrinterName))
                 {
@@ -400,15 +401,14 @@ namespace Telrino.Client.Printer
         }
 
         /// <summary>
-        /// The stream is disposed once the Bitmap has been created.
+        /// The stream stays open for the Bitmap's lifetime, as GDI+ may read it again while the
+        /// page handler draws.
         /// </summary>
         private Bitmap ConvertToBitmap(string labelContent)
         {
             Bitmap BitmapToPrint = null;
-            using (MemoryStream imageStream = new MemoryStream(Convert.FromBase64String(labelContent)))
-            {
-                BitmapToPrint = new Bitmap(imageStream);
-            }
+            MemoryStream imageStream = new MemoryStream(Convert.FromBase64String(labelContent));
+            BitmapToPrint = new Bitmap(imageStream);
             return BitmapToPrint;
         }
     }

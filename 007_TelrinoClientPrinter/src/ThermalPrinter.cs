@@ -20,9 +20,9 @@ namespace Telrino.Client.Printer
                     // pinned until all copies are sent.
                     var gcHandle = GCHandle.Alloc(label, GCHandleType.Pinned);
                     IntPtr unmanagedBytes = gcHandle.AddrOfPinnedObject();
-                    // Each copy is a separate spooler job. Only the result of the last copy is
-                    // checked, so zero copies also ends in an error.
-                    for (int i = 0; i < copies; i++)
+                    // Each copy is a separate spooler job. Sending stops at the first copy that
+                    // fails, and zero copies also ends in an error.
+                    for (int i = 0; i < copies && (i == 0 || success); i++)
                         success = LabelPrinterHelper.SendBytesToPrinter(printerName, "Thermal Label.prn", unmanagedBytes, label.Length);
                     // The pin is freed only on this path, so if the send throws the array stays
                     // pinned.

@@ -310,6 +310,30 @@ namespace Telrino.Tests.TelrinoClientPrinter
             Assert.Equal(new object[] { 4, "Dmx", "11" }, new object[] { (int)cod["Copies"], (string)cod["Printer"], (string)cod["Format"] });
         }
 
+        /// <summary>
+        /// A folder where the user's document file goes stops the save to the user's scope.
+        /// </summary>
+        [Fact]
+        public void FailedSaveKeepsTheStoredSettings()
+        {
+            SetPrinters();
+            string blocked = ConfigPath(Environment.SpecialFolder.ApplicationData, "Document Configuration.xml");
+            Directory.CreateDirectory(blocked);
+            try
+            {
+                Assert.ThrowsAny<Exception>(() => SetPrinters(userConfig: true));
+            }
+            finally
+            {
+                Directory.Delete(blocked);
+            }
+
+            foreach (string file in ConfigFiles)
+            {
+                Assert.True(File.Exists(ConfigPath(Environment.SpecialFolder.CommonApplicationData, file)), file);
+            }
+        }
+
         [Fact]
         public void LabelSaveWithAPrinterButNoFormatFails()
         {
