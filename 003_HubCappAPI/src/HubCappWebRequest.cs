@@ -70,7 +70,7 @@ namespace HubCapp.API
                     }
                     // The decoder follows the charset the server names in its reply, not the
                     // UTF-8 used for the request; a reply that names none is read as JSON's UTF-8.
-                    using (var reader = new StreamReader(webResponse.GetResponseStream(), webResponse.ContentType.ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(webResponse.CharacterSet) : Encoding.UTF8))
+                    using (var reader = new StreamReader(webResponse.GetResponseStream(), GetEncoding(webResponse)))
                     {
                         responseText = reader.ReadToEnd();
                     }
@@ -158,7 +158,7 @@ namespace HubCapp.API
                     }
                     using (var stream = webResponse.GetResponseStream())
                     {
-                        using (var reader = new StreamReader(stream, webResponse.ContentType.ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(webResponse.CharacterSet) : Encoding.UTF8))
+                        using (var reader = new StreamReader(stream, GetEncoding(webResponse)))
                         {
                             responseText = reader.ReadToEnd();
                         }
@@ -176,6 +176,14 @@ namespace HubCapp.API
         private static byte[] GetData(string message)
         {
             return Encoding.UTF8.GetBytes(message);
+        }
+
+        /// <summary>
+        /// The charset the reply names, else JSON's UTF-8.
+        /// </summary>
+        private static Encoding GetEncoding(HttpWebResponse webResponse)
+        {
+            return webResponse.ContentType.ToLowerInvariant().Contains("charset=") ? Encoding.GetEncoding(webResponse.CharacterSet) : Encoding.UTF8;
         }
 
         /// <summary>
