@@ -54,21 +54,21 @@ namespace GrapeCity.ActiveReports.Export.Image.Page
 
 			// A null settings object means all defaults: 96 DPI, transparent background, LZW TIFF
 			// compression and JPEG quality 90.
-			var settingsX = settings ?? new ImageRenderingSettings();
+			var renderingSettings = settings ?? new ImageRenderingSettings();
 			// Validation runs before any generator is created, so invalid settings throw before
 			// the stream provider is ever called.
-			new SettingsValidator().ValidateAndTrow(settingsX);
-			var generator = CreateGenerator(streamProvider, settingsX);
+			new SettingsValidator().ValidateAndTrow(renderingSettings);
+			var generator = CreateGenerator(streamProvider, renderingSettings);
 
 			try
 			{
 				// Fixed-page reports are always rendered paginated, whatever
 				// PageSettings.IsPaginated says.
 				new DocumentRenderer(report, generator).Render(
-					settingsX.Target,
-					report.IsFixedPage() || settingsX.PageSettings.IsPaginated,
-					settingsX.PageSettings,
-					settingsX.Watermark,
+					renderingSettings.Target,
+					report.IsFixedPage() || renderingSettings.PageSettings.IsPaginated,
+					renderingSettings.PageSettings,
+					renderingSettings.Watermark,
 					report.EvaluationPosition
 				);
 			}

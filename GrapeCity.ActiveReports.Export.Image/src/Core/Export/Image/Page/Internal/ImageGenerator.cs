@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 		/// Layout sizes arrive in twips, 1440 per inch; at 96 DPI a 12240-twip wide page gives
 		/// 12240 * 96 / 1440 = 816 pixels.
 		/// </summary>
-		protected const float DefaultDpi = 1440f;
+		protected const float TwipsPerInch = 1440f;
 
 		public ImageFormats outputFormat;
 		public Color backgroundColor = Color.Transparent;
@@ -83,12 +83,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 			var renderTarget = _canvasBufferProvider(new PageContext
 			{
 				BackgroundColor = backgroundColor,
-				Size = new Size((int)(sizeTwips.Width * dpiX / DefaultDpi), (int)(sizeTwips.Height * dpiY / DefaultDpi)),
+				Size = new Size((int)(sizeTwips.Width * dpiX / TwipsPerInch), (int)(sizeTwips.Height * dpiY / TwipsPerInch)),
 				DpiX = dpiX,
 				DpiY = dpiY,
 				Quality = jpegQuality,
 			});
-			var canvas = new GraphicsCanvas(renderTarget.Graphics, CurrentImageManager, Fonts, true)
+			return new GraphicsCanvas(renderTarget.Graphics, CurrentImageManager, Fonts, true)
 			{
 				OnDispose = () =>
 				{
@@ -104,7 +104,6 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 					}
 				},
 			};
-			return canvas;
 		}
 
 		void IGenerator.Init(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report)

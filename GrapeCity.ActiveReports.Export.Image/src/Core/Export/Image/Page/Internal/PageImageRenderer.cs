@@ -59,17 +59,17 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Internal
 			var stream = new MemoryStream();
 			// The stream is wrapped as undisposable so the generator's per-page disposal leaves it
 			// open for the caller to read.
-			var converter = ImageGenerator.Create(_ => stream.MakeUndisposable(), _factory, _fontFactory, _converterService);
+			var generator = ImageGenerator.Create(_ => stream.MakeUndisposable(), _factory, _fontFactory, _converterService);
 			var imageFormat = GetImageFormat(mimeType);
 			// An unrecognised MIME type maps to PNG, so the returned type is reset to match the
 			// actual bytes.
 			if (imageFormat == default(ImageFormats))
 				mimeType = "image/png";
-			converter.outputFormat = imageFormat;
-			converter.dpiX = (short)dpi.Width;
-			converter.dpiY = (short)dpi.Height;
-			using (converter)
-				new ItemRenderer(area, converter).Render(TargetDeviceKind.Image, visibilityRequired, enableRotation, ignoreInvalidValues);
+			generator.outputFormat = imageFormat;
+			generator.dpiX = (short)dpi.Width;
+			generator.dpiY = (short)dpi.Height;
+			using (generator)
+				new ItemRenderer(area, generator).Render(TargetDeviceKind.Image, visibilityRequired, enableRotation, ignoreInvalidValues);
 			// The stream is rewound so the consumer reads from the first byte.
 			stream.Seek(0, SeekOrigin.Begin);
 			return new ImageInfo(stream, mimeType);
