@@ -10,7 +10,7 @@ namespace Telrino.Client.QubeVuMonitor
         {
             // Subscribes to a static event, so this connector keeps receiving status changes for
             // the process lifetime.
-            QubeVuComponent.StatusChanged += new QubeVuComponent.StatusChangedEvent(BarcodeChanged);
+            QubeVuComponent.StatusChanged += new QubeVuComponent.StatusChangedEvent(OnStatusChanged);
             // Ready is sent on each connection, including reconnects.
             this.OnConnected += new ConnectionHandler(SendReady);
         }
@@ -32,7 +32,7 @@ namespace Telrino.Client.QubeVuMonitor
             QubeVuComponent.EndPoll();
         }
 
-        void BarcodeChanged(MonitorStatus status)
+        void OnStatusChanged(MonitorStatus status)
         {
             // Exceptions from sending are swallowed so a failed send cannot escape into the status
             // event's raiser.
