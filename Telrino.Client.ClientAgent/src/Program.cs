@@ -21,8 +21,8 @@ namespace Telrino.Client.ClientAgent
             const string MutexName = "{4277D8E4-0588-4ADA-8CB2-0B8918413456}";
             // Scoping the name by domain and user lets each Windows user run one instance, while a
             // second instance for the same user is refused.
-            var mutentName = String.Format("{0}~{1}~{2}", Environment.UserDomainName, Environment.UserName, MutexName);
-            using (var mutex = new System.Threading.Mutex(true, mutentName))
+            var mutexName = String.Format("{0}~{1}~{2}", Environment.UserDomainName, Environment.UserName, MutexName);
+            using (var mutex = new System.Threading.Mutex(true, mutexName))
             {
                 // Zero timeout: if another process holds the mutex, report and quit at once. A
                 // mutex abandoned by a crashed instance surfaces here as an exception.
