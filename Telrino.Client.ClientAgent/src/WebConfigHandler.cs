@@ -238,8 +238,8 @@ namespace Telrino.Client.ClientAgent
             //  go through the components
             foreach (IAgentComponent agentComponent in AgentComponents)
             {
-                //  flags indicate if this handler is hidden
-                bool hideTitle = false;
+                //  flags indicate if this handler is shown
+                bool showTitle = false;
 
                 //  get the config handler
                 IWebConfigHandler configHandler = agentComponent.GetWebConfigHandler();
@@ -248,7 +248,7 @@ namespace Telrino.Client.ClientAgent
                 // hidden, so a later settings put can reveal them.
                 if (IsDefaultComponent(agentComponent))
                 {
-                    hideTitle = true;
+                    showTitle = true;
                 }
                 else
                 {
@@ -258,7 +258,7 @@ namespace Telrino.Client.ClientAgent
                         HubCappConnector connector = agentComponent.GetConnector(HubCappServer);
                         if (connector != null && connector.IsConnected() && connector.IsLicensed())
                         {
-                            hideTitle = true;
+                            showTitle = true;
                         }
                     }
                 }
@@ -288,7 +288,7 @@ namespace Telrino.Client.ClientAgent
                             titleMarker += string.Format("<li data-pagename='{0}' {1} style='{2}'>{3}</li>",
                                                          info.Name, //  0                          
                                                          count == 1 ? "class='active'" : string.Empty, // 1
-                                                         hideTitle ? string.Empty : "display:none", // 2
+                                                         showTitle ? string.Empty : "display:none", // 2
                                                          info.Title); // 3
 
                             //  add the configuration content
