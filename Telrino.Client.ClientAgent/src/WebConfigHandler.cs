@@ -178,16 +178,16 @@ namespace Telrino.Client.ClientAgent
                     // the extension check is case-sensitive.
                     if (imageType.Contains(Path.GetExtension(resource)))
                     {
-                        using (var memStream = new BinaryReader(stream))
+                        using (var binaryReader = new BinaryReader(stream))
                         {
-                            content = Convert.ToBase64String(memStream.ReadBytes((int)stream.Length));
+                            content = Convert.ToBase64String(binaryReader.ReadBytes((int)stream.Length));
                         }
                     }
                     else
                     {
-                        using (var textStream = new StreamReader(stream))
+                        using (var textReader = new StreamReader(stream))
                         {
-                            content = textStream.ReadToEnd();
+                            content = textReader.ReadToEnd();
                         }
                     }
                 }
