@@ -84,12 +84,12 @@ namespace Telrino.Client.ClientAgent
         /// Acts only when exactly one top-level item named "Connect" exists; otherwise nothing
         /// changes. Display adds no such item, so as shown this has no effect.
         /// </summary>
-        public void ConnectButtonVisible(bool set)
+        public void ConnectButtonVisible(bool visible)
         {
             var connectItems = notifyIcon.ContextMenuStrip.Items.Find("Connect", false);
             if (connectItems != null && connectItems.Length == 1)
             {
-                connectItems[0].Visible = set;
+                connectItems[0].Visible = visible;
             }
         }
 
