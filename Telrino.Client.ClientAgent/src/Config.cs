@@ -45,16 +45,16 @@ namespace Telrino.Client.ClientAgent
             }
             if (document != null)
             {
-                XmlNode node = document.SelectSingleNode("/Configuration/HubCappServer");
+                XmlNode nodeServer = document.SelectSingleNode("/Configuration/HubCappServer");
                 XmlNode nodeLicense = document.SelectSingleNode("/Configuration/HubCappLicense");
                 XmlNode nodeMachine = document.SelectSingleNode("/Configuration/HubCappMachine");
                 XmlNode nodeUserConfig = document.SelectSingleNode("/Configuration/UserConfig");
 
                 // Missing elements leave the current value unchanged, so a partial file keeps the
                 // defaults.
-                if (node != null)
+                if (nodeServer != null)
                 {
-                    HubCappServer = node.InnerText;
+                    HubCappServer = nodeServer.InnerText;
                 }
                 if (nodeLicense != null)
                 {
@@ -80,8 +80,8 @@ namespace Telrino.Client.ClientAgent
         public void Save()
         {
             XmlDocument document = new XmlDocument();
-            XmlNode xmlNode = document.CreateNode(XmlNodeType.XmlDeclaration, "", "");
-            document.AppendChild(xmlNode);
+            XmlNode declaration = document.CreateNode(XmlNodeType.XmlDeclaration, "", "");
+            document.AppendChild(declaration);
 
             XmlElement element = document.CreateElement("Configuration");
             document.AppendChild(element);
