@@ -197,7 +197,7 @@ namespace HubCapp.API
             {
                 // With ProtocolError the framework attaches the HTTP response, so the cast reads
                 // its status code.
-                var status = (HttpStatusCode)((HttpWebResponse)ex.Response).StatusCode;
+                var status = ((HttpWebResponse)ex.Response).StatusCode;
                 if (status == HttpStatusCode.Forbidden)
                 {
                     throw new HubCappLicenseException(((HttpWebResponse)ex.Response).StatusDescription);
