@@ -141,8 +141,7 @@ namespace HubCapp.API
             ThrowIfNotConfigured();
             // Throws if the gateway reports no parseable version, including the "unknown" fallback
             // from GatewayVersion.
-            System.Version version = System.Version.Parse(GatewayVersion());
-            return version;
+            return System.Version.Parse(GatewayVersion());
         }
 
         public void DisconnectAll()
