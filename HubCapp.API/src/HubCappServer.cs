@@ -573,7 +573,6 @@ namespace HubCapp.API
                 finally
                 {
                     ConnectionID = null;
-                    ConnectionID = null;
                     RemoveConnectionTimer();
                     // Every connector is told it is disconnected before the list is emptied.
                     foreach (HubCappConnector connector in Connectors)
