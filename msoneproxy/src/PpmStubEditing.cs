@@ -1011,8 +1011,7 @@ internal sealed class ProxySyncConnection
             // Translate the passed message into 
             // a UNICODE byte array.  
         
-object tempdatatoSend = datatoSend;
-            byte[] byteData =  System.Text.Encoding.Unicode.GetBytes(tempdatatoSend.ToString());
+            byte[] byteData =  System.Text.Encoding.Unicode.GetBytes(datatoSend);
             byte[] buffer = new byte[10000];
             Decoder d = System.Text.Encoding.Unicode.GetDecoder();
       

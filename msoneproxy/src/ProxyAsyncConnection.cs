@@ -194,8 +194,7 @@ namespace msoneproxy
         {
             try
             {
-                object o = datatoSend;
-                Byte[] byData = System.Text.Encoding.Unicode.GetBytes(o.ToString());
+                Byte[] byData = System.Text.Encoding.Unicode.GetBytes(datatoSend);
                 _socClient.Send(byData);
 
                 byte[] tmpBuffer = new byte[10000];
