@@ -778,8 +778,7 @@ namespace msoneproxy
                 stringReader = new StringReader(xml);
                 reader = new XmlTextReader(stringReader);
                 reader.XmlResolver = null;
-                T customClass = (T)serializer.Deserialize(reader);
-                return customClass;
+                return (T)serializer.Deserialize(reader);
             }
             catch (System.Xml.XmlException ex)
             {
