@@ -931,7 +931,7 @@ internal  class ProxyCategoryService : ProxyService
             xmldoc.Load(memStream);  
             System.Xml.XmlElement docElement = xmldoc.DocumentElement;  
             //Assign the Input paramter to Function  
-            func.ParamterString = (System.Xml.XmlElement)docElement;  
+            func.ParamterString = docElement;  
             catoInObj.Categorys[0].Function = new CategoriesCategoryFunction[1];  
             catoInObj.Categorys[0].Function[0] = func;  
   
