@@ -13,7 +13,7 @@ namespace msoneproxy
     [System.Xml.Serialization.XmlRootAttribute(Namespace = "", IsNullable = false)]
     public class MS1ApiRequest
     {
-        private MS1ApiRequestMS1ApiBody apiRequestField;
+        private MS1ApiRequestMS1ApiBody apiRequestBodyField;
         private MS1ApiRequestMS1ApiHeader apiRequestHeaderField;
 
 
@@ -41,11 +41,11 @@ namespace msoneproxy
         {
             get
             {
-                return this.apiRequestField;
+                return this.apiRequestBodyField;
             }
             set
             {
-                this.apiRequestField = value;
+                this.apiRequestBodyField = value;
             }
         }
 
