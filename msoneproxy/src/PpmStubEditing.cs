@@ -778,8 +778,7 @@ namespace msoneproxy
                 stringReader = new StringReader(xml);
                 reader = new XmlTextReader(stringReader);
                 reader.XmlResolver = null;
-                T customClass = (T)serializer.Deserialize(reader);
-                return customClass;
+                return (T)serializer.Deserialize(reader);
             }
             catch (System.Xml.XmlException ex)
             {
@@ -932,7 +931,7 @@ internal  class ProxyCategoryService : ProxyService
             xmldoc.Load(memStream);  
             System.Xml.XmlElement docElement = xmldoc.DocumentElement;  
             //Assign the Input paramter to Function  
-            func.ParamterString = (System.Xml.XmlElement)docElement;  
+            func.ParamterString = docElement;  
             catoInObj.Categorys[0].Function = new CategoriesCategoryFunction[1];  
             catoInObj.Categorys[0].Function[0] = func;  
   
@@ -1011,8 +1010,7 @@ internal sealed class ProxySyncConnection
             // Translate the passed message into 
             // a UNICODE byte array.  
         
-object tempdatatoSend = datatoSend;
-            byte[] byteData =  System.Text.Encoding.Unicode.GetBytes(tempdatatoSend.ToString());
+            byte[] byteData =  System.Text.Encoding.Unicode.GetBytes(datatoSend);
             byte[] buffer = new byte[10000];
             Decoder d = System.Text.Encoding.Unicode.GetDecoder();
       
