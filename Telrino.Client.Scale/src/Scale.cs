@@ -305,7 +305,7 @@ namespace Telrino.Client.Scale
             string rxInput = string.Empty;
             int msWaited = 0;
 
-            bool flag = false;
+            bool hasWeight = false;
             string txOutput = string.Empty;
 
             try
@@ -712,7 +712,7 @@ namespace Telrino.Client.Scale
                         txOutput = "W";
                         this.SerialPort.Write(txOutput);
                         Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                        flag = false;
+                        hasWeight = false;
                         while (msWaited < 2000)
                         {
                             System.Threading.Thread.Sleep(250);
@@ -751,7 +751,7 @@ namespace Telrino.Client.Scale
                                     {
                                         message += "Centre of Zero" + "\r" + "\n";
                                     }
-                                    // When no status bit is set, the loop breaks with flag still
+                                    // When no status bit is set, the loop breaks with hasWeight still
                                     // false, and the code falls through to the generic "no weight"
                                     // error.
                                     if (string.IsNullOrEmpty(message))
@@ -767,7 +767,7 @@ namespace Telrino.Client.Scale
                                 {
                                     this.Measurement.SetMajorMinor(weight, "lbs");
                                     this.Measurement.Weight = weight.ToString();
-                                    flag = true;
+                                    hasWeight = true;
                                 }
                                 break;
                             }
@@ -776,7 +776,7 @@ namespace Telrino.Client.Scale
                                 Logger.LogByteArray(Encoding.ASCII.GetBytes(rxInput), "Response", this.Config);
                             }
                         }
-                        if (!flag)
+                        if (!hasWeight)
                         {
                             throw new ScaleException("No weight could be read. The scale was not ready, out of range or mis-configured.");
                         }
@@ -1015,7 +1015,7 @@ namespace Telrino.Client.Scale
                     // units byte, bytes 4 to 8 as five ASCII digits, and CR at index 9.
                     case SerialScaleType.SalterBrecknell335:
                         #region SalterBrecknell335
-                        flag = false;
+                        hasWeight = false;
                         List<int> rxData = new List<int>();
                         while (msWaited < 3000)
                         {
@@ -1127,10 +1127,10 @@ namespace Telrino.Client.Scale
                                 // The loop carries on after a frame is decoded, so Weight ends up
                                 // from the last complete frame seen in the 3000 ms window.
                                 this.Measurement.Weight = weight.ToString();
-                                flag = true;
+                                hasWeight = true;
                             }
                         }
-                        if (!flag)
+                        if (!hasWeight)
                         {
                             throw new ScaleException("No weight could be read. The scale was not ready, out of range or mis-configured.");
                         }
