@@ -190,7 +190,7 @@ namespace Telrino.Client.Scale
                     // 250 is passed as the timeout for the read.
                     HidDeviceData inData = this.UsbScale.Read(250);
 
-                    int scalingFactor = Convert.ToInt16(inData.Data[1]);
+                    int status = Convert.ToInt16(inData.Data[1]);
                     int unitOfMeasurement = Convert.ToInt16(inData.Data[2]);
                     double exponent = Convert.ToDouble((sbyte)inData.Data[3]);
                     decimal rawWeight, d4, d5;
@@ -201,7 +201,7 @@ namespace Telrino.Client.Scale
 
                     // Only status 2 or 4 is accepted; any other status reports that the scale is
                     // not ready.
-                    if ((scalingFactor == 2) || (scalingFactor == 4))		// stable or safe range weight
+                    if ((status == 2) || (status == 4))		// stable or safe range weight
                     {
                         // The raw weight is a little-endian 16-bit value, so Data[5] is the high
                         // byte. For example, d5 = 1 and d4 = 44 gives 1 * 256 + 44 = 300.
