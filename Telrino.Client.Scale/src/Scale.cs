@@ -213,52 +213,51 @@ namespace Telrino.Client.Scale
                             rawWeight *= (decimal)Math.Pow(10, exponent);
                         }
 
-                        float rawWeightInGrams, rawWeightInOunce, rawWeightInKg;
+                        float weightInOunces, weight, weightInGrams;
                         switch (unitOfMeasurement)
                         {
                             // Grams are turned into kilograms. Major is the whole kilograms and
                             // Minor is the remainder in grams. For example, 1250 g gives major 1,
-                            // minor 250 and weight 1.25. The variable names do not match the units
-                            // they hold.
+                            // minor 250 and weight 1.25.
                             case 2:					// SI-g: Weight(g) = raw * 10^exponent
-                                rawWeightInKg = (float)rawWeight;
-                                rawWeightInOunce = rawWeightInKg / 1000.0f;
+                                weightInGrams = (float)rawWeight;
+                                weight = weightInGrams / 1000.0f;
                                 this.Measurement.WeightUoM = "KG";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInKg % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInGrams % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
 
                             // Kilograms are multiplied by 1000 to get the gram remainder. For
                             // example, 1.25 kg gives major 1, minor 250 and weight 1.25.
                             case 3:					// SI-kg: Weight(kg) = raw * 10^exponent
-                                rawWeightInOunce = (float)rawWeight;
-                                rawWeightInKg = rawWeightInOunce * 1000.0f;
+                                weight = (float)rawWeight;
+                                weightInGrams = weight * 1000.0f;
                                 this.Measurement.WeightUoM = "KG";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInKg % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInGrams % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
 
                             // Ounces are reported as pounds. For example, 40 oz gives major 2,
                             // minor 8 and weight 2.5 LB.
                             case 11:					// NonSI-ounce: Weight(oz) = raw * 10^exponent
-                                rawWeightInGrams = (float)rawWeight;
-                                rawWeightInOunce = rawWeightInGrams / 16.0f;
+                                weightInOunces = (float)rawWeight;
+                                weight = weightInOunces / 16.0f;
                                 this.Measurement.WeightUoM = "LB";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInGrams % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInOunces % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
                             // Pounds are split into pounds and ounces. For example, 2.5 lb is 40
                             // oz, which gives major 2, minor 8 and weight 2.5.
                             case 12:					// NonSI-pound: Weight(lb) = raw * 10^exponent
-                                rawWeightInOunce = (float)rawWeight;
-                                rawWeightInGrams = rawWeightInOunce * 16.0f;
+                                weight = (float)rawWeight;
+                                weightInOunces = weight * 16.0f;
                                 this.Measurement.WeightUoM = "LB";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInGrams / 16.0f).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInGrams % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weightInOunces / 16.0f).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInOunces % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
                             // An unknown unit code reads no weight.
                             default:
