@@ -1116,12 +1116,12 @@ namespace Telrino.Client.Scale
                                 finally
                                 {
                                     // The frame is logged whether or not it parsed.
-                                    byte[] myByte = new byte[rxData.Count];
+                                    byte[] frame = new byte[rxData.Count];
                                     for (int j = 0; j < rxData.Count; j++)
                                     {
-                                        myByte[j] = (byte)rxData[j];
+                                        frame[j] = (byte)rxData[j];
                                     }
-                                    Logger.LogByteArray(myByte, "Response", this.Config);
+                                    Logger.LogByteArray(frame, "Response", this.Config);
                                 }
                                 // The loop carries on after a frame is decoded, so Weight ends up
                                 // from the last complete frame seen in the 3000 ms window.
