@@ -190,7 +190,7 @@ namespace Telrino.Client.Scale
                     // 250 is passed as the timeout for the read.
                     HidDeviceData inData = this.UsbScale.Read(250);
 
-                    int scalingFactor = Convert.ToInt16(inData.Data[1]);
+                    int status = Convert.ToInt16(inData.Data[1]);
                     int unitOfMeasurement = Convert.ToInt16(inData.Data[2]);
                     double exponent = Convert.ToDouble((sbyte)inData.Data[3]);
                     decimal rawWeight, d4, d5;
@@ -201,7 +201,7 @@ namespace Telrino.Client.Scale
 
                     // Only status 2 or 4 is accepted; any other status reports that the scale is
                     // not ready.
-                    if ((scalingFactor == 2) || (scalingFactor == 4))		// stable or safe range weight
+                    if ((status == 2) || (status == 4))		// stable or safe range weight
                     {
                         // The raw weight is a little-endian 16-bit value, so Data[5] is the high
                         // byte. For example, d5 = 1 and d4 = 44 gives 1 * 256 + 44 = 300.
@@ -213,52 +213,51 @@ namespace Telrino.Client.Scale
                             rawWeight *= (decimal)Math.Pow(10, exponent);
                         }
 
-                        float rawWeightInGrams, rawWeightInOunce, rawWeightInKg;
+                        float weightInOunces, weight, weightInGrams;
                         switch (unitOfMeasurement)
                         {
                             // Grams are turned into kilograms. Major is the whole kilograms and
                             // Minor is the remainder in grams. For example, 1250 g gives major 1,
-                            // minor 250 and weight 1.25. The variable names do not match the units
-                            // they hold.
+                            // minor 250 and weight 1.25.
                             case 2:					// SI-g: Weight(g) = raw * 10^exponent
-                                rawWeightInKg = (float)rawWeight;
-                                rawWeightInOunce = rawWeightInKg / 1000.0f;
+                                weightInGrams = (float)rawWeight;
+                                weight = weightInGrams / 1000.0f;
                                 this.Measurement.WeightUoM = "KG";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInKg % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInGrams % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
 
                             // Kilograms are multiplied by 1000 to get the gram remainder. For
                             // example, 1.25 kg gives major 1, minor 250 and weight 1.25.
                             case 3:					// SI-kg: Weight(kg) = raw * 10^exponent
-                                rawWeightInOunce = (float)rawWeight;
-                                rawWeightInKg = rawWeightInOunce * 1000.0f;
+                                weight = (float)rawWeight;
+                                weightInGrams = weight * 1000.0f;
                                 this.Measurement.WeightUoM = "KG";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInKg % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInGrams % 1000.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
 
                             // Ounces are reported as pounds. For example, 40 oz gives major 2,
                             // minor 8 and weight 2.5 LB.
                             case 11:					// NonSI-ounce: Weight(oz) = raw * 10^exponent
-                                rawWeightInGrams = (float)rawWeight;
-                                rawWeightInOunce = rawWeightInGrams / 16.0f;
+                                weightInOunces = (float)rawWeight;
+                                weight = weightInOunces / 16.0f;
                                 this.Measurement.WeightUoM = "LB";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInOunce).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInGrams % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weight).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInOunces % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
                             // Pounds are split into pounds and ounces. For example, 2.5 lb is 40
                             // oz, which gives major 2, minor 8 and weight 2.5.
                             case 12:					// NonSI-pound: Weight(lb) = raw * 10^exponent
-                                rawWeightInOunce = (float)rawWeight;
-                                rawWeightInGrams = rawWeightInOunce * 16.0f;
+                                weight = (float)rawWeight;
+                                weightInOunces = weight * 16.0f;
                                 this.Measurement.WeightUoM = "LB";
-                                this.Measurement.WeightMajor = Math.Floor(rawWeightInGrams / 16.0f).ToString();
-                                this.Measurement.WeightMinor = Math.Round(rawWeightInGrams % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
-                                this.Measurement.Weight = Math.Round(rawWeightInOunce, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.WeightMajor = Math.Floor(weightInOunces / 16.0f).ToString();
+                                this.Measurement.WeightMinor = Math.Round(weightInOunces % 16.0f, 5, MidpointRounding.AwayFromZero).ToString();
+                                this.Measurement.Weight = Math.Round(weight, 5, MidpointRounding.AwayFromZero).ToString();
                                 break;
                             // An unknown unit code reads no weight.
                             default:
@@ -305,7 +304,7 @@ namespace Telrino.Client.Scale
             string rxInput = string.Empty;
             int msWaited = 0;
 
-            bool flag = false;
+            bool hasWeight = false;
             string txOutput = string.Empty;
 
             try
@@ -712,7 +711,7 @@ namespace Telrino.Client.Scale
                         txOutput = "W";
                         this.SerialPort.Write(txOutput);
                         Logger.LogByteArray(Encoding.ASCII.GetBytes(txOutput), "Request", this.Config);
-                        flag = false;
+                        hasWeight = false;
                         while (msWaited < 2000)
                         {
                             System.Threading.Thread.Sleep(250);
@@ -751,7 +750,7 @@ namespace Telrino.Client.Scale
                                     {
                                         message += "Centre of Zero" + "\r" + "\n";
                                     }
-                                    // When no status bit is set, the loop breaks with flag still
+                                    // When no status bit is set, the loop breaks with hasWeight still
                                     // false, and the code falls through to the generic "no weight"
                                     // error.
                                     if (string.IsNullOrEmpty(message))
@@ -767,7 +766,7 @@ namespace Telrino.Client.Scale
                                 {
                                     this.Measurement.SetMajorMinor(weight, "lbs");
                                     this.Measurement.Weight = weight.ToString();
-                                    flag = true;
+                                    hasWeight = true;
                                 }
                                 break;
                             }
@@ -776,7 +775,7 @@ namespace Telrino.Client.Scale
                                 Logger.LogByteArray(Encoding.ASCII.GetBytes(rxInput), "Response", this.Config);
                             }
                         }
-                        if (!flag)
+                        if (!hasWeight)
                         {
                             throw new ScaleException("No weight could be read. The scale was not ready, out of range or mis-configured.");
                         }
@@ -1015,7 +1014,7 @@ namespace Telrino.Client.Scale
                     // units byte, bytes 4 to 8 as five ASCII digits, and CR at index 9.
                     case SerialScaleType.SalterBrecknell335:
                         #region SalterBrecknell335
-                        flag = false;
+                        hasWeight = false;
                         List<int> rxData = new List<int>();
                         while (msWaited < 3000)
                         {
@@ -1117,20 +1116,20 @@ namespace Telrino.Client.Scale
                                 finally
                                 {
                                     // The frame is logged whether or not it parsed.
-                                    byte[] myByte = new byte[rxData.Count];
+                                    byte[] frame = new byte[rxData.Count];
                                     for (int j = 0; j < rxData.Count; j++)
                                     {
-                                        myByte[j] = (byte)rxData[j];
+                                        frame[j] = (byte)rxData[j];
                                     }
-                                    Logger.LogByteArray(myByte, "Response", this.Config);
+                                    Logger.LogByteArray(frame, "Response", this.Config);
                                 }
                                 // The loop carries on after a frame is decoded, so Weight ends up
                                 // from the last complete frame seen in the 3000 ms window.
                                 this.Measurement.Weight = weight.ToString();
-                                flag = true;
+                                hasWeight = true;
                             }
                         }
-                        if (!flag)
+                        if (!hasWeight)
                         {
                             throw new ScaleException("No weight could be read. The scale was not ready, out of range or mis-configured.");
                         }
