@@ -724,14 +724,14 @@ namespace Telrino.Client.Printer
         /// entry is missing too. With create true, a new entry is added but not saved until
         /// SaveConfiguration.
         /// </summary>
-        private UserPrinterConfigurarion GetUserPrinterDefaults(string userName, bool create = false)
+        private UserPrinterConfiguration GetUserPrinterDefaults(string userName, bool create = false)
         {
             var currentUserConfiguration = PrinterConfiguration.UserConfigurations.Find(x => x.UserName.ToLower() == userName.ToLower());
             if (currentUserConfiguration == null)
             {
                 if (create)
                 {
-                    currentUserConfiguration = new UserPrinterConfigurarion
+                    currentUserConfiguration = new UserPrinterConfiguration
                     {
                         UserName = userName
                     };

@@ -15,7 +15,7 @@ namespace Telrino.Client.Printer.Configuration
     {
         public PrinterConfiguration()
         {
-            UserConfigurations = new List<UserPrinterConfigurarion>();
+            UserConfigurations = new List<UserPrinterConfiguration>();
         }
 
         [XmlElement("UserConfig")]
@@ -65,7 +65,7 @@ namespace Telrino.Client.Printer.Configuration
         public bool LockConfig { get; set; }
 
         [XmlElement("User")]
-        public List<UserPrinterConfigurarion> UserConfigurations { get; set; }
+        public List<UserPrinterConfiguration> UserConfigurations { get; set; }
 
         public static PrinterConfiguration Load(string filePath)
         {
@@ -134,7 +134,7 @@ namespace Telrino.Client.Printer.Configuration
             temp.UserConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/UserConfig").InnerText);
             temp.LockConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/LockConfig").InnerText);
             // Old settings become the default entry with an empty user name.
-            UserPrinterConfigurarion tempUser = new UserPrinterConfigurarion
+            UserPrinterConfiguration tempUser = new UserPrinterConfiguration
             {
                 UserName = string.Empty,
                 CurrentPrinter = xmlDoc.SelectSingleNode("/Configuration/CurrentPrinter").InnerText,
@@ -172,7 +172,7 @@ namespace Telrino.Client.Printer.Configuration
                 tempUser.ImageTopMargin = Convert.ToInt32(hold.InnerText);
             }
 
-            temp.UserConfigurations = new List<UserPrinterConfigurarion>();
+            temp.UserConfigurations = new List<UserPrinterConfiguration>();
             temp.UserConfigurations.Add(tempUser);
 
             // The converted file is written back at once, so the next load reads the new layout.

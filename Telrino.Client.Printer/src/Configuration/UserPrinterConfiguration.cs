@@ -5,9 +5,9 @@ namespace Telrino.Client.Printer.Configuration
     /// <summary>
     /// Printer choice per user; an empty UserName is the shared default entry.
     /// </summary>
-    public class UserPrinterConfigurarion
+    public class UserPrinterConfiguration
     {
-        public UserPrinterConfigurarion()
+        public UserPrinterConfiguration()
         {
             this.CurrentPrinter = string.Empty;
             // Default format 2 is OutputFormat.Eltron.
