@@ -75,11 +75,11 @@ namespace Telrino.Client.Printer
             LabelConfiguration = LabelConfiguration ?? new Configuration.LabelConfiguration();
             // This must run after the null fallbacks above, because both initializers read the
             // lists without a null check.
-            InitalizeDocumentsConfiguration();
-            InitalizeLabelConfiguration();
+            InitializeDocumentsConfiguration();
+            InitializeLabelConfiguration();
         }
 
-        private void InitalizeDocumentsConfiguration()
+        private void InitializeDocumentsConfiguration()
         {
             // The full default list is written only into an empty list. A file with at least one
             // document keeps its own set, and only the checks below add to it.
@@ -209,7 +209,7 @@ namespace Telrino.Client.Printer
             }
         }
 
-        private void InitalizeLabelConfiguration()
+        private void InitializeLabelConfiguration()
         {
             // Labels get defaults only when the list is empty. Unlike documents, no newer label
             // types are added to a file that already has labels.
