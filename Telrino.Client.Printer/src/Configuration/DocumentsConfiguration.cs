@@ -26,10 +26,10 @@ namespace Telrino.Client.Printer.Configuration
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(filePath);
-                XmlNode currentPrinterNode = doc.SelectSingleNode("/DocumentConfiguration/Documents/Copies");
-                XmlNode currentFormatNode = doc.SelectSingleNode("/DocumentConfiguration/Documents/SpecificPrinter");
+                XmlNode copiesNode = doc.SelectSingleNode("/DocumentConfiguration/Documents/Copies");
+                XmlNode specificPrinterNode = doc.SelectSingleNode("/DocumentConfiguration/Documents/SpecificPrinter");
                 // Copies or SpecificPrinter directly under Documents marks the old layout.
-                if (currentPrinterNode != null || currentFormatNode != null)
+                if (copiesNode != null || specificPrinterNode != null)
                 {
                     return ConvertFromXml(doc, filePath);
                 }

@@ -26,12 +26,12 @@ namespace Telrino.Client.Printer.Configuration
             {
                 XmlDocument doc = new XmlDocument();
                 doc.Load(filePath);
-                XmlNode currentPrinterNode = doc.SelectSingleNode("/LabelConfiguration/Labels/Copies");
-                XmlNode currentFormatNode = doc.SelectSingleNode("/LabelConfiguration/Labels/SpecificPrinter");
+                XmlNode copiesNode = doc.SelectSingleNode("/LabelConfiguration/Labels/Copies");
+                XmlNode specificPrinterNode = doc.SelectSingleNode("/LabelConfiguration/Labels/SpecificPrinter");
                 XmlNode printerFormatNode = doc.SelectSingleNode("/LabelConfiguration/Labels/PrinterFormat");
                 // Any of Copies, SpecificPrinter or PrinterFormat directly under Labels marks the
                 // old layout.
-                if (currentPrinterNode != null || currentFormatNode != null || printerFormatNode != null)
+                if (copiesNode != null || specificPrinterNode != null || printerFormatNode != null)
                 {
                     return ConvertFromXml(doc, filePath);
                 }
