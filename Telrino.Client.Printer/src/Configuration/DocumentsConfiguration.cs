@@ -70,7 +70,7 @@ namespace Telrino.Client.Printer.Configuration
 
         private static DocumentsConfiguration ConvertFromXml(XmlDocument xmlDoc, string filePath)
         {
-            var temp = new DocumentsConfiguration();
+            var converted = new DocumentsConfiguration();
 
             // Every old Documents element needs Type, Name, Copies and SpecificPrinter, or
             // conversion throws and Load returns null.
@@ -89,12 +89,12 @@ namespace Telrino.Client.Printer.Configuration
                     SpecificPrinter = node.SelectSingleNode("SpecificPrinter").InnerText
                 });
 
-                temp.Documents.Add(document);
+                converted.Documents.Add(document);
             }
 
             // Saving here replaces the old file with the converted layout.
-            temp.Save(filePath);
-            return temp;
+            converted.Save(filePath);
+            return converted;
         }
     }
 }

@@ -72,7 +72,7 @@ namespace Telrino.Client.Printer.Configuration
 
         private static LabelConfiguration ConvertFromXml(XmlDocument xmlDoc, string filePath)
         {
-            var temp = new LabelConfiguration();
+            var converted = new LabelConfiguration();
 
             // Every old Labels element needs Type, Name, Copies, SpecificPrinter and
             // PrinterFormat, or conversion throws and Load returns null.
@@ -92,12 +92,12 @@ namespace Telrino.Client.Printer.Configuration
                     PrinterFormat = node.SelectSingleNode("PrinterFormat").InnerText
                 });
 
-                temp.Labels.Add(label);
+                converted.Labels.Add(label);
             }
 
             // Saving here replaces the old file with the converted layout.
-            temp.Save(filePath);
-            return temp;
+            converted.Save(filePath);
+            return converted;
         }
     }
 }

@@ -128,13 +128,13 @@ namespace Telrino.Client.Printer.Configuration
 
         private static PrinterConfiguration ConvertFromXml(XmlDocument xmlDoc, string filePath)
         {
-            var temp = new PrinterConfiguration();
+            var converted = new PrinterConfiguration();
             // UserConfig, LockConfig, CurrentPrinter, CurrentFormat and CurrentLaserPrinter must
             // all exist in an old file, or this throws and Load returns null.
-            temp.UserConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/UserConfig").InnerText);
-            temp.LockConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/LockConfig").InnerText);
+            converted.UserConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/UserConfig").InnerText);
+            converted.LockConfig = Convert.ToBoolean(xmlDoc.SelectSingleNode("/Configuration/LockConfig").InnerText);
             // Old settings become the default entry with an empty user name.
-            UserPrinterConfiguration tempUser = new UserPrinterConfiguration
+            UserPrinterConfiguration defaultUser = new UserPrinterConfiguration
             {
                 UserName = string.Empty,
                 CurrentPrinter = xmlDoc.SelectSingleNode("/Configuration/CurrentPrinter").InnerText,
@@ -146,38 +146,38 @@ namespace Telrino.Client.Printer.Configuration
             {
                 // CurrentFormPrinter may be missing in old files, so the default empty string is
                 // kept.
-                tempUser.CurrentFormPrinter = xmlDoc.SelectSingleNode("/Configuration/CurrentFormPrinter").InnerText;
+                defaultUser.CurrentFormPrinter = xmlDoc.SelectSingleNode("/Configuration/CurrentFormPrinter").InnerText;
             }
             catch
             {
             }
 
-            XmlNode hold = null;
+            XmlNode node = null;
 
-            hold = xmlDoc.SelectSingleNode("/Configuration/ResizeImagePercentage");
-            if (hold != null)
+            node = xmlDoc.SelectSingleNode("/Configuration/ResizeImagePercentage");
+            if (node != null)
             {
-                tempUser.ResizeImagePercentage = Convert.ToInt32(hold.InnerText);
+                defaultUser.ResizeImagePercentage = Convert.ToInt32(node.InnerText);
             }
 
-            hold = xmlDoc.SelectSingleNode("/Configuration/ImageLeftMargin");
-            if (hold != null)
+            node = xmlDoc.SelectSingleNode("/Configuration/ImageLeftMargin");
+            if (node != null)
             {
-                tempUser.ImageLeftMargin = Convert.ToInt32(hold.InnerText);
+                defaultUser.ImageLeftMargin = Convert.ToInt32(node.InnerText);
             }
 
-            hold = xmlDoc.SelectSingleNode("/Configuration/ImageTopMargin");
-            if (hold != null)
+            node = xmlDoc.SelectSingleNode("/Configuration/ImageTopMargin");
+            if (node != null)
             {
-                tempUser.ImageTopMargin = Convert.ToInt32(hold.InnerText);
+                defaultUser.ImageTopMargin = Convert.ToInt32(node.InnerText);
             }
 
-            temp.UserConfigurations = new List<UserPrinterConfiguration>();
-            temp.UserConfigurations.Add(tempUser);
+            converted.UserConfigurations = new List<UserPrinterConfiguration>();
+            converted.UserConfigurations.Add(defaultUser);
 
             // The converted file is written back at once, so the next load reads the new layout.
-            temp.Save(filePath);
-            return temp;
+            converted.Save(filePath);
+            return converted;
         }
     }
 }
