@@ -256,14 +256,14 @@ namespace Telrino.Client.Printer
             {
                 PrinterSettings settings = new PrinterSettings();
                 settings.PrinterName = _printSettings.PrinterName;
-                settings.Copies = (short)_printSettings.Copies;
+                settings.Copies = _printSettings.Copies;
                 PaperSize ps = null;
                 // Stock 27 is continuous media: the page is 400 wide and half the bitmap's height.
                 // For a 1000 px tall image the page is 400 by 500.
                 if (stock == 27)
                 {
                     ps = settings.DefaultPageSettings.PaperSize;
-                    float fHeight = Convert.ToInt32(_bitmapToPrint.Height);
+                    float fHeight = _bitmapToPrint.Height;
                     int iHeight = Convert.ToInt32(0.5f * fHeight);
                     settings.DefaultPageSettings.PaperSize = new PaperSize("Continuous", 400, iHeight);
                 }
@@ -303,7 +303,7 @@ namespace Telrino.Client.Printer
                     new PrinterSettings()
                     {
                         PrinterName = _printSettings.PrinterName,
-                        Copies = (short)_printSettings.Copies
+                        Copies = _printSettings.Copies
                     });
                 pdfPrintSettings.DocumentName = _printSettings.Description;
                 // No scaling, so pages print at their actual size, with no shrinking or fitting.
