@@ -406,10 +406,8 @@ namespace Telrino.Client.Printer
         /// </summary>
         private Bitmap ConvertToBitmap(string labelContent)
         {
-            Bitmap BitmapToPrint = null;
             MemoryStream imageStream = new MemoryStream(Convert.FromBase64String(labelContent));
-            BitmapToPrint = new Bitmap(imageStream);
-            return BitmapToPrint;
+            return new Bitmap(imageStream);
         }
     }
 }
