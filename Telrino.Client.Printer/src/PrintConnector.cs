@@ -66,13 +66,13 @@ namespace Telrino.Client.Printer
         {
             try
             {
-                OutputFormat f = itemInfo.Format;
+                OutputFormat format = itemInfo.Format;
                 // A null user name becomes empty so the config lookups get a string.
                 if (itemInfo.UserName == null) 
                 {
                   itemInfo.UserName = string.Empty;
                 }
-                switch (f)
+                switch (format)
                 {
                     case OutputFormat.Eltron:
                     case OutputFormat.Zebra:
@@ -80,15 +80,15 @@ namespace Telrino.Client.Printer
                         // The third argument marks the output as a document type: false for
                         // thermal labels, true for form labels and documents.
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, false);
-                        PrintThermalLabel(itemInfo.Type, f, itemInfo.Content, itemInfo.UserName);
+                        PrintThermalLabel(itemInfo.Type, format, itemInfo.Content, itemInfo.UserName);
                         break;
                     case OutputFormat.ESCP:
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, true);
-                        PrintFormLabel(itemInfo.Type, f, itemInfo.Content, itemInfo.UserName);
+                        PrintFormLabel(itemInfo.Type, format, itemInfo.Content, itemInfo.UserName);
                         break;
                     default:
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, true);
-                        PrintDocument(itemInfo.Type, f, itemInfo.Content, itemInfo.Stock, itemInfo.UserName);
+                        PrintDocument(itemInfo.Type, format, itemInfo.Content, itemInfo.Stock, itemInfo.UserName);
                         break;
                 }
 
