@@ -387,7 +387,7 @@ namespace Telrino.Client.Printer
                 printSettings.Description = !string.IsNullOrEmpty(docType.Name) ? docType.Name : "Shipping Document";
                 printSettings.TypeID = docType.Type;
                 // Documents always use printer format 0, whatever is stored.
-                printSettings.PrinterFormat = 0;
+                printSettings.PrinterFormat = (int)OutputFormat.None;
             }
 
             return printSettings;
@@ -414,7 +414,7 @@ namespace Telrino.Client.Printer
                     printSettings.Copies = 1;
                     printSettings.ImageSettings = PrintSettings.DefaultImageSettings;
                     printSettings.PrinterName = printerName;
-                    printSettings.PrinterFormat = 0;
+                    printSettings.PrinterFormat = (int)OutputFormat.None;
                 }
                 else
                 {
@@ -432,7 +432,7 @@ namespace Telrino.Client.Printer
                     }
                     else
                     {
-                        printSettings.PrinterFormat = 0;
+                        printSettings.PrinterFormat = (int)OutputFormat.None;
                     }
                 }
                 // The fallback reads Shipping Document even for labels.
@@ -534,7 +534,7 @@ namespace Telrino.Client.Printer
         {
             var currentUserPrintConfiguration = GetUserPrinterDefaults(userName, false);
             // Format 2 is returned when no user or shared entry exists.
-            return currentUserPrintConfiguration != null ? currentUserPrintConfiguration.CurrentFormat : 2;
+            return currentUserPrintConfiguration != null ? currentUserPrintConfiguration.CurrentFormat : (int)OutputFormat.Eltron;
         }
 
         public void SetCurrentFormat(string userName, int format)

@@ -11,7 +11,7 @@ namespace Telrino.Client.Printer.Configuration
         {
             this.CurrentPrinter = string.Empty;
             // Default format 2 is OutputFormat.Eltron.
-            this.CurrentFormat = 2;
+            this.CurrentFormat = (int)OutputFormat.Eltron;
             this.CurrentLaserPrinter = string.Empty;
             this.CurrentFormPrinter = string.Empty;
             // 100 means images are printed at their original size.
