@@ -100,14 +100,14 @@ namespace Telrino.Client.Printer
         {
             string printtest = "Client Printing: Form Test Page";
             ASCIIEncoding encoding = new ASCIIEncoding();
-            byte[] test1 = encoding.GetBytes(printtest);
+            byte[] textBytes = encoding.GetBytes(printtest);
             // A form feed followed by a carriage return, so a form printer ejects the page after
             // the text.
             byte[] formfeed = new byte[2] { 0x0C, 0x0D };
-            byte[] test = new byte[test1.Length + formfeed.Length];
-            test1.CopyTo(test, 0);
-            formfeed.CopyTo(test, test1.Length);
-            ThermalPrinter.Print(printer, test, 1);
+            byte[] page = new byte[textBytes.Length + formfeed.Length];
+            textBytes.CopyTo(page, 0);
+            formfeed.CopyTo(page, textBytes.Length);
+            ThermalPrinter.Print(printer, page, 1);
         }
 
         /// <summary>
