@@ -75,11 +75,11 @@ namespace Telrino.Client.Printer
             LabelConfiguration = LabelConfiguration ?? new Configuration.LabelConfiguration();
             // This must run after the null fallbacks above, because both initializers read the
             // lists without a null check.
-            InitalizeDocumentsConfiguration();
-            InitalizeLabelConfiguration();
+            InitializeDocumentsConfiguration();
+            InitializeLabelConfiguration();
         }
 
-        private void InitalizeDocumentsConfiguration()
+        private void InitializeDocumentsConfiguration()
         {
             // The full default list is written only into an empty list. A file with at least one
             // document keeps its own set, and only the checks below add to it.
@@ -209,7 +209,7 @@ namespace Telrino.Client.Printer
             }
         }
 
-        private void InitalizeLabelConfiguration()
+        private void InitializeLabelConfiguration()
         {
             // Labels get defaults only when the list is empty. Unlike documents, no newer label
             // types are added to a file that already has labels.
@@ -387,7 +387,7 @@ namespace Telrino.Client.Printer
                 printSettings.Description = !string.IsNullOrEmpty(docType.Name) ? docType.Name : "Shipping Document";
                 printSettings.TypeID = docType.Type;
                 // Documents always use printer format 0, whatever is stored.
-                printSettings.PrinterFormat = 0;
+                printSettings.PrinterFormat = (int)OutputFormat.None;
             }
 
             return printSettings;
@@ -414,7 +414,7 @@ namespace Telrino.Client.Printer
                     printSettings.Copies = 1;
                     printSettings.ImageSettings = PrintSettings.DefaultImageSettings;
                     printSettings.PrinterName = printerName;
-                    printSettings.PrinterFormat = 0;
+                    printSettings.PrinterFormat = (int)OutputFormat.None;
                 }
                 else
                 {
@@ -432,7 +432,7 @@ namespace Telrino.Client.Printer
                     }
                     else
                     {
-                        printSettings.PrinterFormat = 0;
+                        printSettings.PrinterFormat = (int)OutputFormat.None;
                     }
                 }
                 // The fallback reads Shipping Document even for labels.
@@ -534,7 +534,7 @@ namespace Telrino.Client.Printer
         {
             var currentUserPrintConfiguration = GetUserPrinterDefaults(userName, false);
             // Format 2 is returned when no user or shared entry exists.
-            return currentUserPrintConfiguration != null ? currentUserPrintConfiguration.CurrentFormat : 2;
+            return currentUserPrintConfiguration != null ? currentUserPrintConfiguration.CurrentFormat : (int)OutputFormat.Eltron;
         }
 
         public void SetCurrentFormat(string userName, int format)
@@ -724,14 +724,14 @@ namespace Telrino.Client.Printer
         /// entry is missing too. With create true, a new entry is added but not saved until
         /// SaveConfiguration.
         /// </summary>
-        private UserPrinterConfigurarion GetUserPrinterDefaults(string userName, bool create = false)
+        private UserPrinterConfiguration GetUserPrinterDefaults(string userName, bool create = false)
         {
             var currentUserConfiguration = PrinterConfiguration.UserConfigurations.Find(x => x.UserName.ToLower() == userName.ToLower());
             if (currentUserConfiguration == null)
             {
                 if (create)
                 {
-                    currentUserConfiguration = new UserPrinterConfigurarion
+                    currentUserConfiguration = new UserPrinterConfiguration
                     {
                         UserName = userName
                     };

@@ -66,13 +66,13 @@ namespace Telrino.Client.Printer
         {
             try
             {
-                OutputFormat f = itemInfo.Format;
+                OutputFormat format = itemInfo.Format;
                 // A null user name becomes empty so the config lookups get a string.
                 if (itemInfo.UserName == null) 
                 {
                   itemInfo.UserName = string.Empty;
                 }
-                switch (f)
+                switch (format)
                 {
                     case OutputFormat.Eltron:
                     case OutputFormat.Zebra:
@@ -80,15 +80,15 @@ namespace Telrino.Client.Printer
                         // The third argument marks the output as a document type: false for
                         // thermal labels, true for form labels and documents.
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, false);
-                        PrintThermalLabel(itemInfo.Type, f, itemInfo.Content, itemInfo.UserName);
+                        PrintThermalLabel(itemInfo.Type, format, itemInfo.Content, itemInfo.UserName);
                         break;
                     case OutputFormat.ESCP:
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, true);
-                        PrintFormLabel(itemInfo.Type, f, itemInfo.Content, itemInfo.UserName);
+                        PrintFormLabel(itemInfo.Type, format, itemInfo.Content, itemInfo.UserName);
                         break;
                     default:
                         _config.AddOutputIfMissing(itemInfo.Type, itemInfo.Description, true);
-                        PrintDocument(itemInfo.Type, f, itemInfo.Content, itemInfo.Stock, itemInfo.UserName);
+                        PrintDocument(itemInfo.Type, format, itemInfo.Content, itemInfo.Stock, itemInfo.UserName);
                         break;
                 }
 
@@ -256,14 +256,14 @@ namespace Telrino.Client.Printer
             {
                 PrinterSettings settings = new PrinterSettings();
                 settings.PrinterName = _printSettings.PrinterName;
-                settings.Copies = (short)_printSettings.Copies;
+                settings.Copies = _printSettings.Copies;
                 PaperSize ps = null;
                 // Stock 27 is continuous media: the page is 400 wide and half the bitmap's height.
                 // For a 1000 px tall image the page is 400 by 500.
                 if (stock == 27)
                 {
                     ps = settings.DefaultPageSettings.PaperSize;
-                    float fHeight = Convert.ToInt32(_bitmapToPrint.Height);
+                    float fHeight = _bitmapToPrint.Height;
                     int iHeight = Convert.ToInt32(0.5f * fHeight);
                     settings.DefaultPageSettings.PaperSize = new PaperSize("Continuous", 400, iHeight);
                 }
@@ -303,7 +303,7 @@ namespace Telrino.Client.Printer
                     new PrinterSettings()
                     {
                         PrinterName = _printSettings.PrinterName,
-                        Copies = (short)_printSettings.Copies
+                        Copies = _printSettings.Copies
                     });
                 pdfPrintSettings.DocumentName = _printSettings.Description;
                 // No scaling, so pages print at their actual size, with no shrinking or fitting.
@@ -406,10 +406,8 @@ namespace Telrino.Client.Printer
         /// </summary>
         private Bitmap ConvertToBitmap(string labelContent)
         {
-            Bitmap BitmapToPrint = null;
             MemoryStream imageStream = new MemoryStream(Convert.FromBase64String(labelContent));
-            BitmapToPrint = new Bitmap(imageStream);
-            return BitmapToPrint;
+            return new Bitmap(imageStream);
         }
     }
 }

@@ -5,13 +5,13 @@ namespace Telrino.Client.Printer.Configuration
     /// <summary>
     /// Printer choice per user; an empty UserName is the shared default entry.
     /// </summary>
-    public class UserPrinterConfigurarion
+    public class UserPrinterConfiguration
     {
-        public UserPrinterConfigurarion()
+        public UserPrinterConfiguration()
         {
             this.CurrentPrinter = string.Empty;
             // Default format 2 is OutputFormat.Eltron.
-            this.CurrentFormat = 2;
+            this.CurrentFormat = (int)OutputFormat.Eltron;
             this.CurrentLaserPrinter = string.Empty;
             this.CurrentFormPrinter = string.Empty;
             // 100 means images are printed at their original size.
