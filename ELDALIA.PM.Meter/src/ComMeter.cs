@@ -40,7 +40,7 @@ namespace ELDALIA.PM.Meter
 				{
 					MyLogger.Log("ComMeter.AscendingRegister Exception"+ex.Message);
 				}
-				return (double) Convert.ToDouble(local.AscendingRegister);
+				return Convert.ToDouble(local.AscendingRegister);
 			}
 		}
 		public double DescendingRegister
@@ -55,7 +55,7 @@ namespace ELDALIA.PM.Meter
 				{
 					MyLogger.Log("ComMeter.DescendingRegister Exception"+ex.Message);
 				}
-				return (double) Convert.ToDouble(local.DescendingRegister);
+				return Convert.ToDouble(local.DescendingRegister);
 			}
 		}
 		public double ControlSum
@@ -70,7 +70,7 @@ namespace ELDALIA.PM.Meter
 				{
 					MyLogger.Log("ComMeter.ControlSum Exception"+ex.Message);
 				}
-				return (double) Convert.ToDouble(local.ControlSum);
+				return Convert.ToDouble(local.ControlSum);
 			}
 		}
 		public double Discrepancy
@@ -85,7 +85,7 @@ namespace ELDALIA.PM.Meter
 				{
 					MyLogger.Log("ComMeter.Discrepancy Exception"+ex.Message);
 				}
-				return (double) Convert.ToDouble(this.discrepancy);
+				return Convert.ToDouble(this.discrepancy);
 			}
 		}		
 
@@ -101,7 +101,7 @@ namespace ELDALIA.PM.Meter
 				{
 					MyLogger.Log("ComMeter.HighLockValue Exception"+ex.Message);
 				}
-				return (double) Convert.ToDouble(this.highLockValue);
+				return Convert.ToDouble(this.highLockValue);
 			}
 		}
 
