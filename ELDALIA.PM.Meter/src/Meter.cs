@@ -985,7 +985,7 @@ namespace ELDALIA.PM.Meter
                 if (MeterEnabled) DisableMeter();
 
                 CompareRegisters();
-                StagePostage((decimal)Convert.ToDecimal(postage));
+                StagePostage(postage);
                 RequestPostage();
             }
             catch (Exception ex)
@@ -1392,7 +1392,7 @@ namespace ELDALIA.PM.Meter
                 // Registers are compared before staging, so a discrepancy stops the sequence
                 // before any postage is staged or printed.
                 CompareRegisters();
-                StagePostage((decimal)Convert.ToDecimal(postage));
+                StagePostage(postage);
                 RequestPostage();
                 EnableMeter();
                 success = TripMeter();
@@ -1508,7 +1508,7 @@ namespace ELDALIA.PM.Meter
                 // without staging any postage.
                 if (postage > -1)
                 {
-                    StagePostage((decimal)Convert.ToDecimal(postage));
+                    StagePostage(postage);
                     RequestPostage();
                 }
 
@@ -2042,7 +2042,7 @@ namespace ELDALIA.PM.Meter
                     // throws if the PCN is shorter than two characters.
                     if (meter.PCN != null && meter.PCN.Substring(0,2) == "G9")  // Is this a 300C or a 400C?  
                     {
-                        Version version = new Version((string)((string[])message.Value)[2]);
+                        Version version = new Version(((string[])message.Value)[2]);
                         this.meter.FirmwareVersion = version;
                     }
                     else if (meter.PCN != null && meter.PCN.Substring(0, 2) == "P7")  // Is this a Ascent+?
