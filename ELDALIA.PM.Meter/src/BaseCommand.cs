@@ -161,7 +161,7 @@ namespace ELDALIA.PM.Meter
 			{
 				if (digit[key] == '.')
 				{
-					decimalPlaces = Convert.ToByte(digitCount);
+					decimalPlaces = digitCount;
 					continue;
 				}
 				++digitCount;
@@ -177,7 +177,7 @@ namespace ELDALIA.PM.Meter
 				}
 			}
             // A digit count above 15 overflows the byte conversion and throws OverflowException.
-            byte postageFormat = Convert.ToByte((int)(digitCount << 4) | (int)(decimalPlaces));
+            byte postageFormat = Convert.ToByte((digitCount << 4) | decimalPlaces);
 			result.Add(postageFormat);
 			result.Reverse();
 			return result.ToArray();
