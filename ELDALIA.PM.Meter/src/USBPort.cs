@@ -278,7 +278,7 @@ namespace ELDALIA.PM.Meter
                     // 997 is ERROR_IO_PENDING, the normal result for an overlapped read. Any other
                     // error, such as an unplugged device, closes the handle like an unloaded
                     // driver, which ends this loop.
-                    if (errCode != 997)
+                    if (errCode != Convert.ToInt32(ErrorCode.ERROR_IO_PENDING))
                     {
                         System.Diagnostics.Trace.WriteLine("ReadFile() returned " + errCode.ToString());
                         deviceHandle.Close();
