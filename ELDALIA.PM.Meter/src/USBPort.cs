@@ -316,12 +316,12 @@ namespace ELDALIA.PM.Meter
                 else
                 {
                     // We got data
-                    IntPtr nBytesRead2;
-                    nBytesRead2 = new IntPtr();
+                    IntPtr nBytesTransferred;
+                    nBytesTransferred = new IntPtr();
 
                     if (!UnsafeNativeMethods.GetOverlappedResult(deviceHandle,
                         ref overlappedRead,
-                        out nBytesRead2,
+                        out nBytesTransferred,
                         false))
                     {
                         System.Diagnostics.Trace.Write("     +Read Errored");
@@ -347,7 +347,7 @@ namespace ELDALIA.PM.Meter
                     {
                         System.Diagnostics.Trace.Write("     +Incoming Data");
                         abuffer.Clear();
-                        for (int i = 0; i < nBytesRead2.ToInt32(); i++)
+                        for (int i = 0; i < nBytesTransferred.ToInt32(); i++)
                         {
                             abuffer.Add(localBuffer[i]);
                         }
