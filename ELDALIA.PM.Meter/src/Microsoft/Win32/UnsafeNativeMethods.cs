@@ -88,7 +88,6 @@ namespace Microsoft.Win32
                                                                  [In] ref NativeOverlapped overlapped,
                                                                  out IntPtr numberOfBytesTransferred,
                                                                  bool wait);
-        #region Added to fix COM hang errors.
         /// <summary>
         /// These comm calls take a raw IntPtr rather than SafeFileHandle, so the caller must keep
         /// the owning handle open for as long as it uses them.
@@ -125,10 +124,7 @@ namespace Microsoft.Win32
         /// </summary>
         [DllImport("kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         internal static extern UInt32 SleepEx(UInt32 dwMilliseconds, Boolean bAlertable);
-        #endregion
-        #region Added to meausre time to respond for watchdog issue.
 
-        //Added for Latency measurement
         [DllImport("Kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         internal static extern bool QueryPerformanceCounter(out long lpPerformanceCount);
         /// <summary>
@@ -137,7 +133,5 @@ namespace Microsoft.Win32
         /// </summary>
         [DllImport("Kernel32.dll", CharSet = CharSet.Auto, SetLastError = true)]
         internal static extern bool QueryPerformanceFrequency(out long lpPerformanceFrequency);
-
-        #endregion
     }
 }
