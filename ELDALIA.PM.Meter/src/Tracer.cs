@@ -82,18 +82,18 @@ namespace ELDALIA.PM.Meter
 		{
 			UnsafeNativeMethods.QueryPerformanceCounter(out sequenceStartCount);
 			UnsafeNativeMethods.QueryPerformanceFrequency(out sequenceFrequency);
-			string tabs = new string('=', 80);
+			string rule = new string('=', 80);
 			string header = CreateHeader(description);
-			WriteLine(string.Format("{0}{2}{1}{2}{0}{2}", tabs, header, Environment.NewLine));
+			WriteLine(string.Format("{0}{2}{1}{2}{0}{2}", rule, header, Environment.NewLine));
 		}
 
 		internal void EndSequence(string description)
 		{
-			string tabs = new string('=', 80);
+			string rule = new string('=', 80);
 			UnsafeNativeMethods.QueryPerformanceCounter(out sequenceEndCount);
 			string descrip = string.Format("{0} - Duration={1:0000} ms", description,
 				(Convert.ToDouble(sequenceEndCount - sequenceStartCount) / Convert.ToDouble(sequenceFrequency / 1000)));
-			WriteLine(string.Format("{0}{2}{1}{2}{0}{2}", tabs, CreateFooter(descrip), Environment.NewLine));
+			WriteLine(string.Format("{0}{2}{1}{2}{0}{2}", rule, CreateFooter(descrip), Environment.NewLine));
 		}
 
 		internal void Append(string text)
@@ -106,14 +106,14 @@ namespace ELDALIA.PM.Meter
 		/// </summary>
 		private string CreateHeader(string description)
 		{
-			string tabs = new string('=', 10);
+			string lead = new string('=', 10);
 			// The banner is 80 characters wide: 10 '=' plus two spaces plus the text plus the
 			// trail. A description longer than 68 characters gets no trail and runs past 80.
-			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + tabs.Length)));
+			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + lead.Length)));
 			string timePrefix = Convert.ToString(DateTime.Now);
 			// The second line pads the current time the same way, so both lines line up at 80
 			// columns.
-			return string.Format("{0} {1} {2}{4}{0} {3} {5}", tabs, description, trail, timePrefix, Environment.NewLine, new string('=', (80 - (timePrefix.Length + 2 + tabs.Length))));
+			return string.Format("{0} {1} {2}{4}{0} {3} {5}", lead, description, trail, timePrefix, Environment.NewLine, new string('=', (80 - (timePrefix.Length + 2 + lead.Length))));
 		}
 
 		/// <summary>
@@ -121,11 +121,11 @@ namespace ELDALIA.PM.Meter
 		/// </summary>
 		private string CreateFooter(string description)
 		{
-			string tabs = new string('=', 10);
+			string lead = new string('=', 10);
 			// Same 80-column rule as the header. Because the footer text includes the duration,
 			// the description can be about 45 characters shorter before it runs past 80.
-			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + tabs.Length)));
-			return string.Format("{0} {1} {2}", tabs, description, trail);
+			string trail = new string('=', Math.Max(0, 80 - (description.Length + 2 + lead.Length)));
+			return string.Format("{0} {1} {2}", lead, description, trail);
 		}
 
 		public void WriteLine(string value)
