@@ -1899,22 +1899,22 @@ namespace ELDALIA.PM.Meter
 
         private string OutputMeterState(MeterState meterState)
         {
-            string a = string.Empty;
+            string states = string.Empty;
             if (meterState == MeterState.Closed)
-                a += "Closed, ";
+                states += "Closed, ";
             if (meterState == MeterState.Normal)
-                a += "Normal, ";
+                states += "Normal, ";
             // Only Discrepant is tested as a bit; the other names print only when the state equals
             // that value alone.
             if ((meterState & MeterState.Discrepant) > 0)
-                a += "Discrepant, ";
+                states += "Discrepant, ";
             if (meterState == MeterState.Batch)
-                a += "Batch, ";
+                states += "Batch, ";
             if (meterState == MeterState.ServiceMode)
-                a += "ServiceMode, ";
-            if (a.Length > 2)
-                a = a.Substring(0, a.Length - 2);  // eat last comma and blank.
-            return a;
+                states += "ServiceMode, ";
+            if (states.Length > 2)
+                states = states.Substring(0, states.Length - 2);  // eat last comma and blank.
+            return states;
         }
 
         /// <summary>
