@@ -1976,7 +1976,7 @@ namespace ELDALIA.PM.Meter
                     if (repository.ContainsKey(meterAssociation.Port))
                         repository.Remove(meterAssociation.Port);
                     repository.Add(meterAssociation.Port, meterAssociation);
-                    IsolatedStorageFileStream stream1 = new IsolatedStorageFileStream(@"SMI-Repository.txt", FileMode.Create, FileAccess.Write, machineStore);
+                    IsolatedStorageFileStream repositoryStream = new IsolatedStorageFileStream(@"SMI-Repository.txt", FileMode.Create, FileAccess.Write, machineStore);
 
                     XmlDocument doc = new XmlDocument();
                     XmlNode root = doc.CreateNode(XmlNodeType.Element, @"ArrayOfMeterAssociation", "");
@@ -1996,8 +1996,8 @@ namespace ELDALIA.PM.Meter
                         root.AppendChild(node);
                     }
 
-                    doc.Save(stream1);
-                    stream1.Close();
+                    doc.Save(repositoryStream);
+                    repositoryStream.Close();
 
                     // The hash covers serial number, PCN, both registers, control sum and piece
                     // count joined as text with no separators, encoded as UTF-16.
@@ -2014,10 +2014,10 @@ namespace ELDALIA.PM.Meter
 
                     // One file per serial number holds the local register values;
                     // FetchMeterProperties reads it back through the association for the port.
-                    IsolatedStorageFileStream stream2 = new IsolatedStorageFileStream(local.SerialNumber + @".txt", FileMode.Create, FileAccess.Write, machineStore);
+                    IsolatedStorageFileStream valuesStream = new IsolatedStorageFileStream(local.SerialNumber + @".txt", FileMode.Create, FileAccess.Write, machineStore);
                     XmlSerializer serializer = new XmlSerializer(typeof(MeterValues));
-                    serializer.Serialize(stream2, local);
-                    stream2.Close();
+                    serializer.Serialize(valuesStream, local);
+                    valuesStream.Close();
                 }
                 catch (Exception ex)
                 {
