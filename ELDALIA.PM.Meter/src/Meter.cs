@@ -1981,16 +1981,16 @@ namespace ELDALIA.PM.Meter
                     XmlDocument doc = new XmlDocument();
                     XmlNode root = doc.CreateNode(XmlNodeType.Element, @"ArrayOfMeterAssociation", "");
                     doc.AppendChild(root);
-                    foreach (MeterAssociation value in this.repository.Values)
+                    foreach (MeterAssociation association in this.repository.Values)
                     {
                         XmlNode node = doc.CreateNode(XmlNodeType.Element, @"MeterAssociation", "");
 
                         XmlAttribute portAttribute = doc.CreateAttribute(@"Port");
-                        portAttribute.Value = value.Port;
+                        portAttribute.Value = association.Port;
                         node.Attributes.Append(portAttribute);
 
                         XmlAttribute snAttribute = doc.CreateAttribute(@"SerialNumber");
-                        snAttribute.Value = value.SerialNumber;
+                        snAttribute.Value = association.SerialNumber;
                         node.Attributes.Append(snAttribute);
 
                         root.AppendChild(node);
