@@ -259,7 +259,7 @@ namespace ELDALIA.PM.Meter
                 InitializeClient();
                 // Before Windows Vista (version 6.0) a port listed as a modem in the registry is
                 // refused before it is opened.
-                IsaModem(portName);
+                PortMustNotBeModem(portName);
                 transceiver = new Transceiver(this, tracer, portName, baudRate);
                 CreateEvents();
                 CreateCommands(transceiver);
@@ -310,7 +310,7 @@ namespace ELDALIA.PM.Meter
             }
         }
 
-        private void IsaModem(string portName)
+        private void PortMustNotBeModem(string portName)
         {
             OperatingSystem os = Environment.OSVersion;
             tracer.WriteLine(string.Format("OS Version={0}{1}{1}", os.Version, Environment.NewLine));
