@@ -393,9 +393,9 @@ namespace ELDALIA.PM.Meter
             requestSoftwareVersionCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestSoftwareVersion, waitForSoftwareVersion);
             enterServiceModeCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.EnterServiceMode, waitForStatus);
             exitServiceModeCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.ExitServiceMode, waitForStatus);
-            requestHighLockValueCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestAscendingRegister, waitForHighLockValue);
-            requestMeterCapabilitiesCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.None, waitForMeterCapabilities);
-            setUnsolicitedMessageCapabilityCommand = messageFactory.CreateCommand(MessageClass.Device, MessageHeader.ResetBatchRegisters, waitForUnsolicitedMessageCapability);
+            requestHighLockValueCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestHighLockValue, waitForHighLockValue);
+            requestMeterCapabilitiesCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestMeterCapabilities, waitForMeterCapabilities);
+            setUnsolicitedMessageCapabilityCommand = messageFactory.CreateCommand(MessageClass.Device, MessageHeader.SetUnsolicitedMessageCapability, waitForUnsolicitedMessageCapability);
             enableKeyboardCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.EnableKeyboard, waitForStatus);
             disableKeyboardCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.DisableKeyboard, waitForStatus);
             requestMeterParameterizationCommand = messageFactory.CreateCommand(MessageClass.Manufacturing, MessageHeader.RequestMeterParameterization, waitForMeterParameterization);
