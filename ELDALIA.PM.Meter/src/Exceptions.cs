@@ -27,7 +27,7 @@ namespace ELDALIA.PM.Meter
         {
             // Every meter exception shares this HRESULT unless a subclass overrides it, so COM
             // clients can tell the kinds of failure apart by code.
-            HResult = unchecked((int)0xE0040500);
+            HResult = unchecked((int)MeterException.BaseMeterException);
         }
     }
 
@@ -60,7 +60,7 @@ namespace ELDALIA.PM.Meter
             this.controlSum = meter.ControlSum;
             this.pieceCount = meter.PieceCount;
             // This overrides the base meter HRESULT, giving discrepancies a code of their own.
-            HResult = unchecked((int)0xE0040514);
+            HResult = unchecked((int)MeterException.Discrepancy);
         }
 
         public decimal Amount
@@ -117,11 +117,11 @@ namespace ELDALIA.PM.Meter
         /// Command failures all share this HRESULT, whichever constructor is used.
         /// </summary>
         public CommandFailedException() : base("The request for the meter to perform the task failed.")
-        { HResult = unchecked((int)0xE0040510); }
+        { HResult = unchecked((int)MeterException.CommandFailed); }
         public CommandFailedException(string message) : base(message)
-        { HResult = unchecked((int)0xE0040510); }
+        { HResult = unchecked((int)MeterException.CommandFailed); }
         public CommandFailedException(string message, Exception innerException) : base(message, innerException)
-        { HResult = unchecked((int)0xE0040510); }
+        { HResult = unchecked((int)MeterException.CommandFailed); }
     }
 
     /// <summary>
@@ -132,9 +132,9 @@ namespace ELDALIA.PM.Meter
     public class MeterNotAvailableException : BaseMeterException
     {
         public MeterNotAvailableException(string message) : base(message)
-        { HResult = unchecked((int)0xE0040511); }
+        { HResult = unchecked((int)MeterException.NotAvailable); }
         public MeterNotAvailableException(string message, Exception innerException) : base(message, innerException)
-        { HResult = unchecked((int)0xE0040511); }
+        { HResult = unchecked((int)MeterException.NotAvailable); }
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ namespace ELDALIA.PM.Meter
     public class SerialNumberDiscrepancyException : DiscrepancyException
     {
         public SerialNumberDiscrepancyException(MeterValues meter) : base(decimal.Zero, meter)
-        { HResult = unchecked((int)0xE0040512); }
+        { HResult = unchecked((int)MeterException.SerialNumber); }
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ namespace ELDALIA.PM.Meter
     public class ControlSumDiscrepancyException : DiscrepancyException
     {
         public ControlSumDiscrepancyException(MeterValues meter) : base(decimal.Zero, meter)
-        { HResult = unchecked((int)0xE0040513); }
+        { HResult = unchecked((int)MeterException.ControlSum); }
     }
 
     /// <summary>
@@ -167,7 +167,7 @@ namespace ELDALIA.PM.Meter
     public class FailureToTripException : BaseMeterException
     {
         public FailureToTripException() : base("The meter failed to print the postage.")
-        { HResult = unchecked((int)0xE0040515); }
+        { HResult = unchecked((int)MeterException.FailureToTrip); }
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ namespace ELDALIA.PM.Meter
     public class ImproperSetValueException : BaseMeterException
     {
         public ImproperSetValueException() : base("The value could not be set in the meter.")
-        { HResult = unchecked((int)0xE0040516); }
+        { HResult = unchecked((int)MeterException.ImproperSetValue); }
     }
 
     /// <summary>
@@ -189,7 +189,7 @@ namespace ELDALIA.PM.Meter
     public class MeterStateNotCorrectException : BaseMeterException
     {
         public MeterStateNotCorrectException() : base("The meter is not in the correct state for this request.")
-        { HResult = unchecked((int)0xE0040517); }
+        { HResult = unchecked((int)MeterException.IncorrectState); }
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ namespace ELDALIA.PM.Meter
     public class BatchNotClearedException : BaseMeterException
     {
         public BatchNotClearedException() : base("The meter's batch registers were not cleared.")
-        { HResult = unchecked((int)0xE0040518); }
+        { HResult = unchecked((int)MeterException.BatchNotCleared); }
     }
 
     /// <summary>
@@ -211,7 +211,7 @@ namespace ELDALIA.PM.Meter
     public class CheckDateException : BaseMeterException
     {
         public CheckDateException() : base("The meter's date must be checked.")
-        { HResult = unchecked((int)0xE0040521); }
+        { HResult = unchecked((int)MeterException.CheckDate); }
     }
 
     /// <summary>
@@ -222,7 +222,7 @@ namespace ELDALIA.PM.Meter
     public class InsufficientFundsException : BaseMeterException
     {
         public InsufficientFundsException() : base("The meter has insufficient funds.")
-        { HResult = unchecked((int)0xE0040522); }
+        { HResult = unchecked((int)MeterException.InsufficientFunds); }
     }
 
     /// <summary>
@@ -233,7 +233,7 @@ namespace ELDALIA.PM.Meter
     public class ServiceModeException : BaseMeterException
     {
         public ServiceModeException() : base("The meter is in service mode.")
-        { HResult = unchecked((int)0xE0040523); }
+        { HResult = unchecked((int)MeterException.ServiceMode); }
     }
 
     /// <summary>
@@ -244,7 +244,7 @@ namespace ELDALIA.PM.Meter
     public class FatalErrorException : BaseMeterException
     {
         public FatalErrorException() : base("The meter reports a fatal error.")
-        { HResult = unchecked((int)0xE0040524); }
+        { HResult = unchecked((int)MeterException.FatalError); }
     }
 
     /// <summary>
@@ -255,7 +255,7 @@ namespace ELDALIA.PM.Meter
     public class InspectionsDueException : BaseMeterException
     {
         public InspectionsDueException() : base("The meter's inspection is due.")
-        { HResult = unchecked((int)0xE0040525); }
+        { HResult = unchecked((int)MeterException.InspectionsDue); }
     }
 
     /// <summary>
@@ -266,7 +266,7 @@ namespace ELDALIA.PM.Meter
     public class ProceduralErrorException : BaseMeterException
     {
         public ProceduralErrorException() : base("The meter reports a procedural error.")
-        { HResult = unchecked((int)0xE0040526); }
+        { HResult = unchecked((int)MeterException.ProceduralError); }
     }
 
     /// <summary>
@@ -277,7 +277,7 @@ namespace ELDALIA.PM.Meter
     public class DateDuckedException : BaseMeterException
     {
         public DateDuckedException() : base("The meter's date is ducked.")
-        { HResult = unchecked((int)0xE0040527); }
+        { HResult = unchecked((int)MeterException.DateDucked); }
     }
 
     /// <summary>
@@ -299,6 +299,6 @@ namespace ELDALIA.PM.Meter
     public class EnergyStarStatusException : BaseMeterException
     {
         public EnergyStarStatusException() : base("The meter is in energy star mode.")
-        { HResult = unchecked((int)0xE0040529); }
+        { HResult = unchecked((int)MeterException.EnergyStarMode); }
     }
 }
