@@ -157,16 +157,16 @@ namespace ELDALIA.PM.Meter
 			byte digitCount = 0;
 			System.Collections.Generic.List<byte> result = new System.Collections.Generic.List<byte>();
 
-			for (int key = digit.Length - 1; key >= 0; key--)
+			for (int i = digit.Length - 1; i >= 0; i--)
 			{
-				if (digit[key] == '.')
+				if (digit[i] == '.')
 				{
 					decimalPlaces = digitCount;
 					continue;
 				}
 				++digitCount;
                 
-				byte b = Convert.ToByte(digit[key].ToString());
+				byte b = Convert.ToByte(digit[i].ToString());
 				if ((digitCount % 2) > 0)
 				{
 					result.Add(b);

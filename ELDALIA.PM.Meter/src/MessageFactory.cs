@@ -302,9 +302,9 @@ namespace ELDALIA.PM.Meter
             int digit = 0;
             int decimalPlaces = numberFormat & 0x0F;
 
-            for (int key = numberData.Length - 1; key >= 0; key--)
+            for (int i = numberData.Length - 1; i >= 0; i--)
             {
-                number += ((numberData[key] & 15) * Math.Pow(10, digit++)) + ((numberData[key] >> 4) * Math.Pow(10, digit++));
+                number += ((numberData[i] & 15) * Math.Pow(10, digit++)) + ((numberData[i] >> 4) * Math.Pow(10, digit++));
             }
             // A low nibble of 15 means the value is an integer, which matches how EncodeDecimal
             // treats a number with no decimal point.
