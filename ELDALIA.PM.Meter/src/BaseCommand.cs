@@ -157,16 +157,16 @@ namespace ELDALIA.PM.Meter
 			byte digitCount = 0;
 			System.Collections.Generic.List<byte> result = new System.Collections.Generic.List<byte>();
 
-			for (int key = digit.Length - 1; key >= 0; key--)
+			for (int i = digit.Length - 1; i >= 0; i--)
 			{
-				if (digit[key] == '.')
+				if (digit[i] == '.')
 				{
-					decimalPlaces = Convert.ToByte(digitCount);
+					decimalPlaces = digitCount;
 					continue;
 				}
 				++digitCount;
                 
-				byte b = Convert.ToByte(digit[key].ToString());
+				byte b = Convert.ToByte(digit[i].ToString());
 				if ((digitCount % 2) > 0)
 				{
 					result.Add(b);
@@ -177,7 +177,7 @@ namespace ELDALIA.PM.Meter
 				}
 			}
             // A digit count above 15 overflows the byte conversion and throws OverflowException.
-            byte postageFormat = Convert.ToByte((int)(digitCount << 4) | (int)(decimalPlaces));
+            byte postageFormat = Convert.ToByte((digitCount << 4) | decimalPlaces);
 			result.Add(postageFormat);
 			result.Reverse();
 			return result.ToArray();

@@ -259,7 +259,7 @@ namespace ELDALIA.PM.Meter
                 InitializeClient();
                 // Before Windows Vista (version 6.0) a port listed as a modem in the registry is
                 // refused before it is opened.
-                IsaModem(portName);
+                PortMustNotBeModem(portName);
                 transceiver = new Transceiver(this, tracer, portName, baudRate);
                 CreateEvents();
                 CreateCommands(transceiver);
@@ -310,7 +310,7 @@ namespace ELDALIA.PM.Meter
             }
         }
 
-        private void IsaModem(string portName)
+        private void PortMustNotBeModem(string portName)
         {
             OperatingSystem os = Environment.OSVersion;
             tracer.WriteLine(string.Format("OS Version={0}{1}{1}", os.Version, Environment.NewLine));
@@ -393,9 +393,9 @@ namespace ELDALIA.PM.Meter
             requestSoftwareVersionCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestSoftwareVersion, waitForSoftwareVersion);
             enterServiceModeCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.EnterServiceMode, waitForStatus);
             exitServiceModeCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.ExitServiceMode, waitForStatus);
-            requestHighLockValueCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestAscendingRegister, waitForHighLockValue);
-            requestMeterCapabilitiesCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.None, waitForMeterCapabilities);
-            setUnsolicitedMessageCapabilityCommand = messageFactory.CreateCommand(MessageClass.Device, MessageHeader.ResetBatchRegisters, waitForUnsolicitedMessageCapability);
+            requestHighLockValueCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestHighLockValue, waitForHighLockValue);
+            requestMeterCapabilitiesCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.RequestMeterCapabilities, waitForMeterCapabilities);
+            setUnsolicitedMessageCapabilityCommand = messageFactory.CreateCommand(MessageClass.Device, MessageHeader.SetUnsolicitedMessageCapability, waitForUnsolicitedMessageCapability);
             enableKeyboardCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.EnableKeyboard, waitForStatus);
             disableKeyboardCommand = messageFactory.CreateCommand(MessageClass.Scale, MessageHeader.DisableKeyboard, waitForStatus);
             requestMeterParameterizationCommand = messageFactory.CreateCommand(MessageClass.Manufacturing, MessageHeader.RequestMeterParameterization, waitForMeterParameterization);
@@ -985,7 +985,7 @@ namespace ELDALIA.PM.Meter
                 if (MeterEnabled) DisableMeter();
 
                 CompareRegisters();
-                StagePostage((decimal)Convert.ToDecimal(postage));
+                StagePostage(postage);
                 RequestPostage();
             }
             catch (Exception ex)
@@ -1392,7 +1392,7 @@ namespace ELDALIA.PM.Meter
                 // Registers are compared before staging, so a discrepancy stops the sequence
                 // before any postage is staged or printed.
                 CompareRegisters();
-                StagePostage((decimal)Convert.ToDecimal(postage));
+                StagePostage(postage);
                 RequestPostage();
                 EnableMeter();
                 success = TripMeter();
@@ -1508,7 +1508,7 @@ namespace ELDALIA.PM.Meter
                 // without staging any postage.
                 if (postage > -1)
                 {
-                    StagePostage((decimal)Convert.ToDecimal(postage));
+                    StagePostage(postage);
                     RequestPostage();
                 }
 
@@ -1899,22 +1899,22 @@ namespace ELDALIA.PM.Meter
 
         private string OutputMeterState(MeterState meterState)
         {
-            string a = string.Empty;
+            string states = string.Empty;
             if (meterState == MeterState.Closed)
-                a += "Closed, ";
+                states += "Closed, ";
             if (meterState == MeterState.Normal)
-                a += "Normal, ";
+                states += "Normal, ";
             // Only Discrepant is tested as a bit; the other names print only when the state equals
             // that value alone.
             if ((meterState & MeterState.Discrepant) > 0)
-                a += "Discrepant, ";
+                states += "Discrepant, ";
             if (meterState == MeterState.Batch)
-                a += "Batch, ";
+                states += "Batch, ";
             if (meterState == MeterState.ServiceMode)
-                a += "ServiceMode, ";
-            if (a.Length > 2)
-                a = a.Substring(0, a.Length - 2);  // eat last comma and blank.
-            return a;
+                states += "ServiceMode, ";
+            if (states.Length > 2)
+                states = states.Substring(0, states.Length - 2);  // eat last comma and blank.
+            return states;
         }
 
         /// <summary>
@@ -1976,28 +1976,28 @@ namespace ELDALIA.PM.Meter
                     if (repository.ContainsKey(meterAssociation.Port))
                         repository.Remove(meterAssociation.Port);
                     repository.Add(meterAssociation.Port, meterAssociation);
-                    IsolatedStorageFileStream stream1 = new IsolatedStorageFileStream(@"SMI-Repository.txt", FileMode.Create, FileAccess.Write, machineStore);
+                    IsolatedStorageFileStream repositoryStream = new IsolatedStorageFileStream(@"SMI-Repository.txt", FileMode.Create, FileAccess.Write, machineStore);
 
                     XmlDocument doc = new XmlDocument();
                     XmlNode root = doc.CreateNode(XmlNodeType.Element, @"ArrayOfMeterAssociation", "");
                     doc.AppendChild(root);
-                    foreach (MeterAssociation value in this.repository.Values)
+                    foreach (MeterAssociation association in this.repository.Values)
                     {
                         XmlNode node = doc.CreateNode(XmlNodeType.Element, @"MeterAssociation", "");
 
                         XmlAttribute portAttribute = doc.CreateAttribute(@"Port");
-                        portAttribute.Value = value.Port;
+                        portAttribute.Value = association.Port;
                         node.Attributes.Append(portAttribute);
 
                         XmlAttribute snAttribute = doc.CreateAttribute(@"SerialNumber");
-                        snAttribute.Value = value.SerialNumber;
+                        snAttribute.Value = association.SerialNumber;
                         node.Attributes.Append(snAttribute);
 
                         root.AppendChild(node);
                     }
 
-                    doc.Save(stream1);
-                    stream1.Close();
+                    doc.Save(repositoryStream);
+                    repositoryStream.Close();
 
                     // The hash covers serial number, PCN, both registers, control sum and piece
                     // count joined as text with no separators, encoded as UTF-16.
@@ -2014,10 +2014,10 @@ namespace ELDALIA.PM.Meter
 
                     // One file per serial number holds the local register values;
                     // FetchMeterProperties reads it back through the association for the port.
-                    IsolatedStorageFileStream stream2 = new IsolatedStorageFileStream(local.SerialNumber + @".txt", FileMode.Create, FileAccess.Write, machineStore);
+                    IsolatedStorageFileStream valuesStream = new IsolatedStorageFileStream(local.SerialNumber + @".txt", FileMode.Create, FileAccess.Write, machineStore);
                     XmlSerializer serializer = new XmlSerializer(typeof(MeterValues));
-                    serializer.Serialize(stream2, local);
-                    stream2.Close();
+                    serializer.Serialize(valuesStream, local);
+                    valuesStream.Close();
                 }
                 catch (Exception ex)
                 {
@@ -2042,7 +2042,7 @@ namespace ELDALIA.PM.Meter
                     // throws if the PCN is shorter than two characters.
                     if (meter.PCN != null && meter.PCN.Substring(0,2) == "G9")  // Is this a 300C or a 400C?  
                     {
-                        Version version = new Version((string)((string[])message.Value)[2]);
+                        Version version = new Version(((string[])message.Value)[2]);
                         this.meter.FirmwareVersion = version;
                     }
                     else if (meter.PCN != null && meter.PCN.Substring(0, 2) == "P7")  // Is this a Ascent+?
