@@ -1,5 +1,5 @@
 // STAND-IN: the DirectShow device side of the video-capture library (AForge.Video.DirectShow)
-// that 011 is written against, with only the members 011 calls. A camera is a device, so this
+// that Telrino.Client.WebCam is written against, with only the members Telrino.Client.WebCam calls. A camera is a device, so this
 // plain stand-in offers one camera with a few resolutions; once started it draws its own frames
 // at the chosen size and raises them on a background thread until it is stopped.
 using System;

@@ -1,5 +1,5 @@
-// STAND-IN: the event types of the video-capture library (AForge.Video) that 011 is written
-// against, with only the members 011 uses. The library is not served by the package registry.
+// STAND-IN: the event types of the video-capture library (AForge.Video) that Telrino.Client.WebCam is written
+// against, with only the members Telrino.Client.WebCam uses. The library is not served by the package registry.
 using System;
 using System.Drawing;
 
@@ -24,7 +24,7 @@ namespace AForge.Video
     }
 
     /// <summary>
-    /// Describes a video source failure; 011 names the type only.
+    /// Describes a video source failure; Telrino.Client.WebCam names the type only.
     /// </summary>
     public class VideoSourceErrorEventArgs : EventArgs
     {

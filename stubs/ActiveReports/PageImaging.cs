@@ -1,4 +1,4 @@
-// STAND-IN: the report engine's page imaging, as the page-image export (001) calls it. The real
+// STAND-IN: the report engine's page imaging, as the page-image export (GrapeCity.ActiveReports.Export.Image) calls it. The real
 // engine encodes pages through Windows Imaging Component (WIC) or its own codecs; this plain
 // stand-in holds no WIC (GcWicBitmap.IsSupported is false) and encodes every page through
 // System.Drawing, which Mono provides with libgdiplus.

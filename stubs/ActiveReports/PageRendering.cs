@@ -1,4 +1,4 @@
-// STAND-IN: the report engine's page rendering, as the page-image export (001) calls it. The
+// STAND-IN: the report engine's page rendering, as the page-image export (GrapeCity.ActiveReports.Export.Image) calls it. The
 // real engine is a renderer that is not served by any registry; this plain stand-in lays out
 // nothing: a report hands it its page count, page size and the areas it draws on every page,
 // and the renderers below draw those areas through System.Drawing onto a generator's pages.

@@ -1,5 +1,5 @@
 // STAND-IN: the report engine's page report model and page settings, as the page-image export
-// (001) uses them. The real engine lays out report definitions; this plain stand-in's report is
+// (GrapeCity.ActiveReports.Export.Image) uses them. The real engine lays out report definitions; this plain stand-in's report is
 // a fixed page size, a page count and the text boxes and pictures drawn on every page.
 using System.Collections.Generic;
 using System.Drawing;

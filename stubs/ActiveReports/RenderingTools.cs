@@ -1,4 +1,4 @@
-// STAND-IN: the report engine's rendering tools that the page-image export (001) calls: a small
+// STAND-IN: the report engine's rendering tools that the page-image export (GrapeCity.ActiveReports.Export.Image) calls: a small
 // rule validator and a stream wrapper that ignores disposal.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for the outside report engine's section reports, as far as 007 prints them: a report
+// Stand-in for the outside report engine's section reports, as far as Telrino.Client.Printer prints them: a report
 // whose document is loaded from a stream and printed through System.Drawing.Printing. The engine
 // itself is not rebuilt: a loaded document is a picture (any format System.Drawing reads, one page
 // per frame), drawn one picture per printed page.

@@ -2,7 +2,7 @@
 // The library is not served by any registry and the meter is a device, so this plain stand-in keeps
 // each meter's registers, lock and batch state in memory. It opens only meters listed (as
 // /configuration/devices/device machineId="...") in the config file it was initialised with. Only
-// the members that 006's MeterConnectPlus calls are here.
+// the members that Telrino.Client.PostalMeter's MeterConnectPlus calls are here.
 using System;
 using System.Collections.Generic;
 using System.IO;

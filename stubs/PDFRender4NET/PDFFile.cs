@@ -1,4 +1,4 @@
-// Stand-in for the outside PDF rendering library, as far as 007 prints with it. The renderer is
+// Stand-in for the outside PDF rendering library, as far as Telrino.Client.Printer prints with it. The renderer is
 // not rebuilt: it finds the document's pages and the first page's size, and prints that many
 // pages of that size through System.Drawing.Printing with nothing drawn on them. The serial number
 // is kept as given; nothing is decided by it.

@@ -2,7 +2,7 @@
  * Stand-in for the Windows spooler (winspool.Drv): the RAW printing calls ThermalPrinter.cs makes.
  * Each printer is a file "<printer name>.prn" in the folder named by TELRINO_SPOOL_DIR; every
  * document's bytes are appended to it unchanged. Without that folder no printer opens.
- * Built by 007's project with gcc as obj/libwinspool.Drv.so; a dllmap in Telrino.Client.Printer.dll.config
+ * Built by Telrino.Client.Printer's project with gcc as obj/libwinspool.Drv.so; a dllmap in Telrino.Client.Printer.dll.config
  * points Mono at it for "winspool.Drv".
  */
 #include <stdio.h>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Telrino.Tests.Meter
 {
     /// <summary>
-    /// The DM series meter library (005) on its own. Its commands and sequence banners first read
+    /// The DM series meter library (ELDALIA.PM.Meter) on its own. Its commands and sequence banners first read
     /// Windows' performance counter, which Mono does not have, so those pieces are reached past
     /// that call; the serial transceiver runs on one end of a pseudo-terminal pair from socat.
     /// </summary>
