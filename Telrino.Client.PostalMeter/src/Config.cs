@@ -115,36 +115,36 @@ namespace Telrino.Client.PostalMeter
             XmlNode docNode = xmlDoc.CreateNode(XmlNodeType.XmlDeclaration, "", "");
             xmlDoc.AppendChild(docNode);
 
-            XmlElement curTransTypesNode = xmlDoc.CreateElement("Configuration");
-            xmlDoc.AppendChild(curTransTypesNode);
+            XmlElement configurationNode = xmlDoc.CreateElement("Configuration");
+            xmlDoc.AppendChild(configurationNode);
 
-            XmlElement currentTypeNode = xmlDoc.CreateElement("CurrentType");
-            currentTypeNode.InnerText = ((Enum)CurrentType).ToString("d");
-            curTransTypesNode.AppendChild(currentTypeNode);
+            XmlElement settingNode = xmlDoc.CreateElement("CurrentType");
+            settingNode.InnerText = ((Enum)CurrentType).ToString("d");
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentConnectionType");
-            currentTypeNode.InnerText = ((Enum)CurrentConnectionType).ToString("d");
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentConnectionType");
+            settingNode.InnerText = ((Enum)CurrentConnectionType).ToString("d");
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentComPort");
-            currentTypeNode.InnerText = CurrentComPort;
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentComPort");
+            settingNode.InnerText = CurrentComPort;
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentName");
-            currentTypeNode.InnerText = CurrentName;
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentName");
+            settingNode.InnerText = CurrentName;
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentDescription");
-            currentTypeNode.InnerText = CurrentDescription;
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentDescription");
+            settingNode.InnerText = CurrentDescription;
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentBatchModeTimeout");
-            currentTypeNode.InnerText = CurrentBatchModeTimeout.ToString();
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentBatchModeTimeout");
+            settingNode.InnerText = CurrentBatchModeTimeout.ToString();
+            configurationNode.AppendChild(settingNode);
 
-            currentTypeNode = xmlDoc.CreateElement("CurrentLogStatus");
-            currentTypeNode.InnerText = CurrentLogStatus.ToString();
-            curTransTypesNode.AppendChild(currentTypeNode);
+            settingNode = xmlDoc.CreateElement("CurrentLogStatus");
+            settingNode.InnerText = CurrentLogStatus.ToString();
+            configurationNode.AppendChild(settingNode);
 
             // The agent folder may not exist on a fresh machine, and XmlDocument.Save does not
             // create directories.
