@@ -119,11 +119,11 @@ namespace Telrino.Client.PostalMeter
             xmlDoc.AppendChild(configurationNode);
 
             XmlElement settingNode = xmlDoc.CreateElement("CurrentType");
-            settingNode.InnerText = ((Enum)CurrentType).ToString("d");
+            settingNode.InnerText = CurrentType.ToString("d");
             configurationNode.AppendChild(settingNode);
 
             settingNode = xmlDoc.CreateElement("CurrentConnectionType");
-            settingNode.InnerText = ((Enum)CurrentConnectionType).ToString("d");
+            settingNode.InnerText = CurrentConnectionType.ToString("d");
             configurationNode.AppendChild(settingNode);
 
             settingNode = xmlDoc.CreateElement("CurrentComPort");
