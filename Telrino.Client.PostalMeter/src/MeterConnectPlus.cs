@@ -437,13 +437,13 @@ namespace Telrino.Client.PostalMeter
         /// </summary>
         public override double GetBatchPostage()
         {
-            double getBatchPostage = 0;
+            double batchPostage = 0;
 
             try
             {
                 WriteToLog("Calling GetBatchPostage()");
-                getBatchPostage = _meter.AscendingRegister;
-                WriteToLog(String.Format("GetBatchPostage returned '{0}'", getBatchPostage));
+                batchPostage = _meter.AscendingRegister;
+                WriteToLog(String.Format("GetBatchPostage returned '{0}'", batchPostage));
 
             }
             catch (Exception ex)
@@ -453,7 +453,7 @@ namespace Telrino.Client.PostalMeter
             finally
             {
             }
-            return getBatchPostage;
+            return batchPostage;
         }
 
         public override bool LockMeter()

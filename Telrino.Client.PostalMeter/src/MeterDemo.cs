@@ -193,13 +193,13 @@ namespace Telrino.Client.PostalMeter
 
         public override double GetBatchPostage()
         {
-            double getBatchPostage = 0;
+            double batchPostage = 0;
 
             WriteToLog("Calling GetBatchPostage()");
 
-            WriteToLog(string.Format("GetBatchPostage returned '{0}'", getBatchPostage));
+            WriteToLog(string.Format("GetBatchPostage returned '{0}'", batchPostage));
 
-            return getBatchPostage;
+            return batchPostage;
         }
 
         /// <summary>
