@@ -224,9 +224,9 @@ namespace Telrino.Client.PostalMeter
 
         public override bool UnlockMeter()
         {
-            bool locked = true;
+            bool unlocked = true;
             WriteToLog("Calling EnableMeter()");
-            WriteToLog(string.Format("EnableMeter returned '{0}'", locked));
+            WriteToLog(string.Format("EnableMeter returned '{0}'", unlocked));
             if (Locked)
             {
                 Locked = false;
