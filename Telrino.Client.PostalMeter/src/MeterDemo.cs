@@ -166,7 +166,6 @@ namespace Telrino.Client.PostalMeter
         /// </summary>
         public override BatchStatus BatchStatus()
         {
-            BatchStatus batchStatus;
             double actualValue = 0;
 
             WriteToLog(string.Format("Calling BatchStatus(ref {0}, ref {1})", 0, actualValue));
@@ -176,8 +175,7 @@ namespace Telrino.Client.PostalMeter
             }
             actualValue = Math.Round(BatchCount*BatchPostage, 3);
             WriteToLog(string.Format("BatchStatus returned ('{0}', '{1}')", BatchCount, actualValue));
-            batchStatus = new BatchStatus(BatchCount, actualValue);
-            return batchStatus;
+            return new BatchStatus(BatchCount, actualValue);
         }
 
         /// <summary>
