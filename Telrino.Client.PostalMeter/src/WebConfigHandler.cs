@@ -316,7 +316,7 @@ namespace Telrino.Client.PostalMeter
         {
             ConfigSettings parsedConfig = Json.FromJson<ConfigSettings>(configInfo);
 
-            Config extractedConfig = new Config()
+            return new Config()
             {
                 CurrentType = parsedConfig.CurrentType,
                 CurrentConnectionType = parsedConfig.CurrentConnectionType,
@@ -326,8 +326,6 @@ namespace Telrino.Client.PostalMeter
                 CurrentBatchModeTimeout = parsedConfig.CurrentBatchModeTimeout,
                 CurrentLogStatus = parsedConfig.CurrentLogStatus
             };
-
-            return extractedConfig;
         }
     }
 }
