@@ -65,7 +65,7 @@ namespace Telrino.Client.PostalMeter
                                 if (method == "get")
                                     return GetConfigData();
                                 if (method == "put")
-                                    return SaveCofigData(data);
+                                    return SaveConfigData(data);
                                 break;
                             }
                         case "import":
@@ -113,7 +113,7 @@ namespace Telrino.Client.PostalMeter
         /// Returns null on success and a message on failure; a missing name is refused before
         /// anything is written.
         /// </summary>
-        private string SaveCofigData(Stream configInfo)
+        private string SaveConfigData(Stream configInfo)
         {
             try
             {
