@@ -135,8 +135,8 @@ namespace Telrino.Client.PostalMeter
                 // Registers are reset before tripping. Their result is only logged and does not
                 // stop the trip.
                 WriteToLog( "Calling ResetRegisters()" );
-                bool registers = _meter.ResetRegisters();
-                WriteToLog( string.Format( "ResetRegisters returned '{0}'", registers ) );
+                bool registersReset = _meter.ResetRegisters();
+                WriteToLog( string.Format( "ResetRegisters returned '{0}'", registersReset ) );
                 do
                 {
                     // The comparison is strict, so exactly 99.99 goes out in a single call. A zero
@@ -177,8 +177,8 @@ namespace Telrino.Client.PostalMeter
             try
             {
                 WriteToLog( "Calling ResetRegisters()" );
-                bool registers = _meter.ResetRegisters();
-                WriteToLog( string.Format( "ResetRegisters returned '{0}'", registers ) );
+                bool registersReset = _meter.ResetRegisters();
+                WriteToLog( string.Format( "ResetRegisters returned '{0}'", registersReset ) );
                 results.Ascending = _meter.AscendingRegister;
                 results.Descending = _meter.DescendingRegister;
                 results.ControlSum = _meter.ControlSum;
