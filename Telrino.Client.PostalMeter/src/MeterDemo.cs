@@ -166,7 +166,6 @@ namespace Telrino.Client.PostalMeter
         /// </summary>
         public override BatchStatus BatchStatus()
         {
-            BatchStatus batchStatus;
             double actualValue = 0;
 
             WriteToLog(string.Format("Calling BatchStatus(ref {0}, ref {1})", 0, actualValue));
@@ -176,8 +175,7 @@ namespace Telrino.Client.PostalMeter
             }
             actualValue = Math.Round(BatchCount*BatchPostage, 3);
             WriteToLog(string.Format("BatchStatus returned ('{0}', '{1}')", BatchCount, actualValue));
-            batchStatus = new BatchStatus(BatchCount, actualValue);
-            return batchStatus;
+            return new BatchStatus(BatchCount, actualValue);
         }
 
         /// <summary>
@@ -193,13 +191,13 @@ namespace Telrino.Client.PostalMeter
 
         public override double GetBatchPostage()
         {
-            double getBatchPostage = 0;
+            double batchPostage = 0;
 
             WriteToLog("Calling GetBatchPostage()");
 
-            WriteToLog(string.Format("GetBatchPostage returned '{0}'", getBatchPostage));
+            WriteToLog(string.Format("GetBatchPostage returned '{0}'", batchPostage));
 
-            return getBatchPostage;
+            return batchPostage;
         }
 
         /// <summary>
@@ -224,9 +222,9 @@ namespace Telrino.Client.PostalMeter
 
         public override bool UnlockMeter()
         {
-            bool locked = true;
+            bool unlocked = true;
             WriteToLog("Calling EnableMeter()");
-            WriteToLog(string.Format("EnableMeter returned '{0}'", locked));
+            WriteToLog(string.Format("EnableMeter returned '{0}'", unlocked));
             if (Locked)
             {
                 Locked = false;

@@ -65,7 +65,7 @@ namespace Telrino.Client.PostalMeter
                                 if (method == "get")
                                     return GetConfigData();
                                 if (method == "put")
-                                    return SaveCofigData(data);
+                                    return SaveConfigData(data);
                                 break;
                             }
                         case "import":
@@ -113,7 +113,7 @@ namespace Telrino.Client.PostalMeter
         /// Returns null on success and a message on failure; a missing name is refused before
         /// anything is written.
         /// </summary>
-        private string SaveCofigData(Stream configInfo)
+        private string SaveConfigData(Stream configInfo)
         {
             try
             {
@@ -316,7 +316,7 @@ namespace Telrino.Client.PostalMeter
         {
             ConfigSettings parsedConfig = Json.FromJson<ConfigSettings>(configInfo);
 
-            Config extractedConfig = new Config()
+            return new Config()
             {
                 CurrentType = parsedConfig.CurrentType,
                 CurrentConnectionType = parsedConfig.CurrentConnectionType,
@@ -326,8 +326,6 @@ namespace Telrino.Client.PostalMeter
                 CurrentBatchModeTimeout = parsedConfig.CurrentBatchModeTimeout,
                 CurrentLogStatus = parsedConfig.CurrentLogStatus
             };
-
-            return extractedConfig;
         }
     }
 }
