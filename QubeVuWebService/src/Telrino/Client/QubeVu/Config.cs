@@ -54,10 +54,10 @@ namespace Telrino.Client.QubeVu
                 settingEl = root.Element("Enabled");
                 if(settingEl != null)
                 {
-                    var settingB = false;
-                    if (Boolean.TryParse(settingEl.Value, out settingB))
+                    var enabled = false;
+                    if (Boolean.TryParse(settingEl.Value, out enabled))
                     {
-                        Enabled = settingB;
+                        Enabled = enabled;
                     }
                 }
             }
