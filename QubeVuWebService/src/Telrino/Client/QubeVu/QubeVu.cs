@@ -146,8 +146,8 @@ namespace Telrino.Client.QubeVu
             if (qvStatus != null && qvStatus.Status == "REMOVE" && qvStatus.CapturedData.HighResImages != null && qvStatus.CapturedData.HighResImages.Length > 0)
             {
                 // The station returns the image path relative to its own host.
-                var Uri = new Uri($"http://{(!String.IsNullOrEmpty(ipAddress) ? ipAddress : Config.DeviceAddress)}" + qvStatus.CapturedData.HighResImages[0].Url);
-                var webRequest = (HttpWebRequest)WebRequest.Create(Uri);
+                var uri = new Uri($"http://{(!String.IsNullOrEmpty(ipAddress) ? ipAddress : Config.DeviceAddress)}" + qvStatus.CapturedData.HighResImages[0].Url);
+                var webRequest = (HttpWebRequest)WebRequest.Create(uri);
                 webRequest.KeepAlive = false;
                 webRequest.Timeout = 30000; //30 seconds
                 webRequest.Method = "GET";
