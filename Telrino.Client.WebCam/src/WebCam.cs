@@ -20,7 +20,7 @@ namespace Telrino.Client.WebCam
             CanCapture = false;
             responseEvent = null;
             Delay = new System.Timers.Timer();
-            Delay.Elapsed += new ElapsedEventHandler(aTimer_Elapsed);
+            Delay.Elapsed += new ElapsedEventHandler(Delay_Elapsed);
             // Adds 500 ms to the timer's default interval, so frames are skipped for that settle
             // time after streaming starts.
             Delay.Interval += 500;
@@ -234,7 +234,7 @@ namespace Telrino.Client.WebCam
         /// Fires once after the settle delay and disables itself, allowing the next frame to be
         /// captured.
         /// </summary>
-        private void aTimer_Elapsed(object sender, ElapsedEventArgs e)
+        private void Delay_Elapsed(object sender, ElapsedEventArgs e)
         {
             CanCapture = true;
             Delay.Enabled = false;
