@@ -54,12 +54,11 @@ namespace Telrino.Client.WebCam
                 element = ConfigXElement.Element("Resolution");
                 if (element != null)
                 {
-                    int height;
-                    if (Int32.TryParse(element.Value, out height))
+                    int resolution;
+                    if (Int32.TryParse(element.Value, out resolution))
                     {
-                        // Despite the local name, this is an index into the device's capability
-                        // list, not a pixel height.
-                        Resolution = height;
+                        // An index into the device's capability list, not a pixel height.
+                        Resolution = resolution;
                     }
                     else
                     {
