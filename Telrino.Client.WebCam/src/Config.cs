@@ -39,12 +39,12 @@ namespace Telrino.Client.WebCam
             if (ConfigXElement != null)
             {
                 XElement element = ConfigXElement.Element("UserConfig");
-                bool boolValue;
+                bool userConfig;
                 // A UserConfig element inside the file overrides the flag inferred from which file
                 // was found.
-                if (element != null && Boolean.TryParse( element.Value, out boolValue) )
+                if (element != null && Boolean.TryParse( element.Value, out userConfig) )
                 {
-                    UserConfig = boolValue;
+                    UserConfig = userConfig;
                 }
                 element = ConfigXElement.Element("Device");
                 if (element != null)
