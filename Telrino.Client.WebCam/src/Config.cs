@@ -39,12 +39,12 @@ namespace Telrino.Client.WebCam
             if (ConfigXElement != null)
             {
                 XElement element = ConfigXElement.Element("UserConfig");
-                bool boolValue;
+                bool userConfig;
                 // A UserConfig element inside the file overrides the flag inferred from which file
                 // was found.
-                if (element != null && Boolean.TryParse( element.Value, out boolValue) )
+                if (element != null && Boolean.TryParse( element.Value, out userConfig) )
                 {
-                    UserConfig = boolValue;
+                    UserConfig = userConfig;
                 }
                 element = ConfigXElement.Element("Device");
                 if (element != null)
@@ -54,12 +54,11 @@ namespace Telrino.Client.WebCam
                 element = ConfigXElement.Element("Resolution");
                 if (element != null)
                 {
-                    int height;
-                    if (Int32.TryParse(element.Value, out height))
+                    int resolution;
+                    if (Int32.TryParse(element.Value, out resolution))
                     {
-                        // Despite the local name, this is an index into the device's capability
-                        // list, not a pixel height.
-                        Resolution = height;
+                        // An index into the device's capability list, not a pixel height.
+                        Resolution = resolution;
                     }
                     else
                     {
