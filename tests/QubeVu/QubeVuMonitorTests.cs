@@ -39,7 +39,9 @@ namespace Telrino.Tests.QubeVu
             finally
             {
                 QubeVuComponent.EndPoll();
-                Thread.Sleep(500);
+                // A poll in flight may still end with ERROR, after up to the 1 s status timeout;
+                // the wait keeps that event out of the next test.
+                Thread.Sleep(1500);
                 QubeVuComponent.StatusChanged -= handler;
                 File.Delete(UserSettings);
             }

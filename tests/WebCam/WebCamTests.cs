@@ -16,8 +16,10 @@ namespace Telrino.Tests.WebCam
 {
     /// <summary>
     /// The webcam component through its own web handler and connector, against the video-capture
-    /// stand-in's one camera (sizes 640x480, 1280x720, 320x240 in the camera's own order).
+    /// stand-in's one camera (sizes 640x480, 1280x720, 320x240 in the camera's own order). The
+    /// station capture shares the QubeVu component's static client, hence the "QubeVu" collection.
     /// </summary>
+    [Collection("QubeVu")]
     public class WebCamTests : IDisposable
     {
         private const string Camera = @"@device:pnp:\\?\usb#stand-in-camera#0";
