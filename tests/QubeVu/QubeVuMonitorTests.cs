@@ -54,6 +54,25 @@ namespace Telrino.Tests.QubeVu
             return status;
         }
 
+        /// <summary>
+        /// Writes the station's state file, trying again while the station has it open for reading.
+        /// </summary>
+        private static void WriteState(string stateFile, string text)
+        {
+            for (int tries = 1; ; tries++)
+            {
+                try
+                {
+                    File.WriteAllText(stateFile, text);
+                    return;
+                }
+                catch (IOException) when (tries < 20)
+                {
+                    Thread.Sleep(50);
+                }
+            }
+        }
+
         [Fact]
         public void MonitorReportsStatusChangesAndNewBarcodesUntilStopped()
         {
@@ -64,19 +83,19 @@ namespace Telrino.Tests.QubeVu
                 Monitor(QubeVuComponentTests.Station("file=" + stateFile), true, connector =>
                 {
                     Assert.Equal("READY", Next().Status);
-                    File.WriteAllText(stateFile, "status=REMOVE\ncaptureId=2\nbarcode=PKG-1");
+                    WriteState(stateFile, "status=REMOVE\ncaptureId=2\nbarcode=PKG-1");
                     MonitorStatus status = Next();
                     Assert.Equal(new[] { "REMOVE", "PKG-1" }, new[] { status.Status, status.BarCode });
-                    File.WriteAllText(stateFile, "status=READY");
+                    WriteState(stateFile, "status=READY");
                     Assert.Equal("READY", Next().Status);
                     // The same capture again: the barcode is not repeated.
-                    File.WriteAllText(stateFile, "status=REMOVE");
+                    WriteState(stateFile, "status=REMOVE");
                     status = Next();
                     Assert.Equal(new[] { "REMOVE", "" }, new[] { status.Status, status.BarCode });
 
                     HubCappServerTests.Deliver(connector, "StatusMonitorStop");
                     Thread.Sleep(500);
-                    File.WriteAllText(stateFile, "status=IMAGING");
+                    WriteState(stateFile, "status=IMAGING");
                     Assert.False(seen.TryTake(out status, 1000));
                 });
             }
