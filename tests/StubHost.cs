@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -44,6 +45,26 @@ namespace Telrino.Tests
                 }
             }
             throw new TimeoutException("stand-in did not start on port " + port);
+        }
+
+        /// <summary>
+        /// Runs action, and again, up to 20 times in all, while a file that it opens is held open
+        /// elsewhere in this process.
+        /// </summary>
+        public static void RetryWhileFileShared(Action action)
+        {
+            for (int tries = 1; ; tries++)
+            {
+                try
+                {
+                    action();
+                    return;
+                }
+                catch (IOException) when (tries < 20)
+                {
+                    Thread.Sleep(50);
+                }
+            }
         }
 
         private static readonly Lazy<string> gateway = new Lazy<string>(

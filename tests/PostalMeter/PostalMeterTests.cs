@@ -68,17 +68,9 @@ namespace Telrino.Tests.PostalMeter
 
         private string Log()
         {
-            for (int i = 0; ; i++)
-            {
-                try
-                {
-                    return Request("log");
-                }
-                catch (IOException) when (i < 20)
-                {
-                    Thread.Sleep(50);
-                }
-            }
+            string log = null;
+            StubHost.RetryWhileFileShared(() => log = Request("log"));
+            return log;
         }
 
         private int Count(string text)

@@ -59,18 +59,7 @@ namespace Telrino.Tests.QubeVu
         /// </summary>
         private static void WriteState(string stateFile, string text)
         {
-            for (int tries = 1; ; tries++)
-            {
-                try
-                {
-                    File.WriteAllText(stateFile, text);
-                    return;
-                }
-                catch (IOException) when (tries < 20)
-                {
-                    Thread.Sleep(50);
-                }
-            }
+            StubHost.RetryWhileFileShared(() => File.WriteAllText(stateFile, text));
         }
 
         [Fact]
